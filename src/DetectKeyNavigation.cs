@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class DetectKeyNavigation : MonoBehaviour
+{
+    void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using ES2Types;
+#pragma warning disable 618
+
+/// <summary>
+/// Has no members, so the component does nothing.
+/// </summary>
+public class FBShareButton : MonoBehaviour
+{
+}

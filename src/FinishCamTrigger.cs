@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class FinishCamTrigger : MonoBehaviour
+{
+	private void OnTriggerEnter(Collider col)
+	{
+		// Restores normal time scale when the Player-tagged collider enters.
+		if (col.tag.Equals("Player"))
+			Time.timeScale = 1;
+	}
+}

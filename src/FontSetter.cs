@@ -1,0 +1,10 @@
+using UnityEngine;
+
+[ExecuteInEditMode]
+public class FontSetter : MonoBehaviour
+{
+    [ExecuteInEditMode]
+    void OnEnable()
+    {
+	}
+}

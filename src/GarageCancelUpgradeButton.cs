@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GarageCancelUpgradeButton : MonoBehaviour 
+{	
+	void OnClick()
+    {
+        GarageUIManager.Instance.Upgrade(false);
+    }
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GaragePaintButton : MonoBehaviour
+{
+	
+	void OnClick()
+    {        
+        GaragePaintList.Instance.Paint();
+    }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class InviteFriendsButton : MonoBehaviour {
+	
+	
+	void OnClick(){
+
+		try{
+			
+			
+		} catch{
+			
+		}
+	}
+}

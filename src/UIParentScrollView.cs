@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class UIParentScrollView : MonoBehaviour {
+	void Start () {
+	
+	}
+
+	void Update () {
+
+	}
+}

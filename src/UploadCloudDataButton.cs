@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds only empty Unity callbacks.
+/// </summary>
+public class UploadCloudDataButton : MonoBehaviour 
+{
+
+	void Start ()
+    {
+        
+	}
+
+    void Update()
+    {
+    }
+}

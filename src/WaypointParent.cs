@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the ordered waypoint list; Awake does nothing.
+/// </summary>
+public class WaypointParent : MonoBehaviour
+{
+	public Transform[] waypoints;
+
+	private void Awake()
+	{
+		
+	}
+}
