@@ -1,5 +1,4 @@
 using UnityEngine;
-using Security.Achievement;
 
 /// <summary>
 /// Fills one achievement row from the object of its parent CreatedListNode.

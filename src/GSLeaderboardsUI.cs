@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Security.Achievement;
 
 /// <summary>
 /// Navigates leaderboard screens (main, score types, tracks, users) and keeps a history stack for

@@ -62,7 +62,7 @@ public abstract class GSObject
     public bool shouldSyncServices = true;
    
     public abstract void GetPlayerScore(string _leaderboardId);
-    public abstract void SubmitScore(long _score, string _leaderboardId, bool getPlayerScore);
+    public abstract void SubmitScore(long _score, string _leaderboardId, bool getPlayerScore = true);
     public abstract void RetrieveScores(string leaderboardId, bool friendsOnly);
     public Dictionary<string, long> playerLeaderScores = new Dictionary<string, long>();
 

@@ -86,7 +86,7 @@ public class GameManager : UserBase
 		Delegates.OnVolumeChanged += OnVolumeChanged;
 		Delegates.OnCameraColorChanged += OnCameraColorChanged;
 		Delegates.OnUISoundStateChanged += OnUISoundChanged;
-		Delegates.OnServiceLoggedIn += Delegates.OnServiceLoggedIn;
+		Delegates.OnServiceLoggedIn += OnServiceLoggedIn;
 		Delegates.OnCameraDOFChanged += OnCameraDOFChanged;
 		
 		// Fires the stored settings once at startup so listeners start with saved values. These
@@ -106,7 +106,7 @@ public class GameManager : UserBase
 		Delegates.OnUISoundStateChanged -= OnUISoundChanged;
 		Delegates.OnVolumeChanged -= OnVolumeChanged;
 		Delegates.OnCameraColorChanged -= OnCameraColorChanged;
-		Delegates.OnServiceLoggedIn -= Delegates.OnServiceLoggedIn;
+		Delegates.OnServiceLoggedIn -= OnServiceLoggedIn;
 		Delegates.OnCameraDOFChanged -= OnCameraDOFChanged;
 
 		Delegates.OnGamePaused -= OnGamePaused;
@@ -1537,6 +1537,7 @@ public class GameManager : UserBase
 	// ############################################## DATA SYNC ####################################################
 	private void GarageSyncServer()
 	{
+		SendSyncServer(false, ServerSyncType.Write, new SyncDataType[]{SyncDataType.Vehicles, SyncDataType.Finance});
 	}
 	public void GameOverSyncServer()
 	{
@@ -1750,7 +1751,7 @@ public class GameManager : UserBase
 		SaveCurrentChallengeResult();
 	}
 	
-	private void WinChallengedGame()
+	public void WinChallengedGame()
 	{
 		Debug.Log("Meydan okuma kazanıldı");
 		
@@ -1769,7 +1770,7 @@ public class GameManager : UserBase
 		SendChallengedScoreToServer();
 	}
 	
-	private void DrawChallengedGame()
+	public void DrawChallengedGame()
 	{
 		Debug.Log("Meydan okuma berabere");
 		

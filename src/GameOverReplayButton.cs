@@ -5,9 +5,12 @@ using UnityEngine;
 public class GameOverReplayButton : MonoBehaviour
 {
     /// <summary>
-    /// Empty handler, so the click has no effect.
+    /// Replays the run just finished (the current replay data) on this track.
     /// </summary>
     void OnClick()
     {
+        if (GameManager.Instance.currentReplayData == null) return;
+        GameManager.Instance.CreateReplayGame(GameManager.Instance.currentReplayData);
+        GameManager.Instance.LoadGame();
     }
 }

@@ -38,9 +38,9 @@ public class GarageAcceptUpgradeButton : MonoBehaviour
         // When an upgrade is no longer allowed, the click only leaves the upgrade view.
         if (GarageBase.Instance.canUpgrade)//bu clause'a girmemesi icin zaten UI ekranda buton gozukmuyor olmasi gerekiyordu, ama her ihtimale karsi ekliyorum
         {
-            // The level sent is lastLevel + 1, one above the spec whose price is charged; a false
+            // The upgrade recorded is lastLevel, the spec whose price is charged; a false
             // result is reported as lack of funds.
-            if (GameManager.Instance.UpgradeVehicle(currentVehicle.vehicleId, (lastLevel + 1), upgradeSpec.price, upgradeSpec.priceType))
+            if (GameManager.Instance.UpgradeVehicle(currentVehicle.vehicleId, lastLevel, upgradeSpec.price, upgradeSpec.priceType))
             {
                 GarageUIManager.Instance.Upgrade(false);
                 GarageBase.Instance.ShowFxUpgrade(true);

@@ -10,5 +10,6 @@ public class GetReadyTrigger : MonoBehaviour
 
 		LevelManager.Instance.ChangeLevelState(LevelState.Ready);
 		LevelUIs.Instance.OnGetReady();
+		LevelUIs.Instance.ShowCounter();
 	}
 }

@@ -425,6 +425,7 @@ public class LevelManager : MonoBehaviour
     void GameReady()
     {
         AIManager.Instance.FirstInitialization();
+        SpawnGhost();
         ChangeLevelState(LevelState.Initialize);
         GameManager.Instance.IncreaseGameCount();
         LevelUIs.Instance.LevelSetted();
@@ -571,6 +572,7 @@ public class LevelManager : MonoBehaviour
             return;
         playerInfo.GameOver();
         CalculateGameResults();
+        results.completedMissionCount = gameOverResults.completedMissionCount;
         LevelUIs.Instance.GameOver();
 
         ChangeLevelState(LevelState.GameOver);
@@ -1154,7 +1156,7 @@ public class LevelManager : MonoBehaviour
         }
 
         // Money is taken before the mode branch. In a mode that is neither survival nor
-        // ChallengedGame, it is deducted with nothing else happening.
+        // ChallengedMode, it is deducted with nothing else happening.
         GameManager.Instance.UpdateMoney(priceGroup.amount, priceGroup.type, Operation.Sub);
         if (GameManager.Instance.HasSurvivalMission())
         {
@@ -1167,7 +1169,7 @@ public class LevelManager : MonoBehaviour
             }
             catch { }
         }
-        else if (gameMode.Equals(typeof(ChallengedGame)))
+        else if (gameMode.Equals(typeof(ChallengedMode)))
         {
             GameManager.Instance.LoadGame();
         }
@@ -1195,7 +1197,7 @@ public class LevelManager : MonoBehaviour
             group.amount = Mathf.CeilToInt(time * GameManager.Instance.waypointTimePrice);
             group.type = PriceType.Money;
         }
-        else if (levelState.Equals(LevelState.GameOver) && gameMode.Equals(typeof(ChallengedGame)))
+        else if (levelState.Equals(LevelState.GameOver) && gameMode.Equals(typeof(ChallengedMode)))
         {
             group.amount = GameManager.Instance.tryAgainPrice;
             group.type = GameManager.Instance.tryAgainPriceType;

@@ -35,7 +35,7 @@ public class MenuTree : WindowUI
 	/// <summary>
 	/// Shrink-open (kucult) starts from 1.7 scale, otherwise from 0.5; both end at 1.
 	/// </summary>
-	public void Open(bool kucult, MenuNode _node)
+	public void Open(bool kucult, MenuNode _node = null)
 	{
 		window.menuTree = this;
 		ClearNodes();
@@ -136,7 +136,7 @@ public class MenuTree : WindowUI
 		}
 	}
 	
-	public void Close(bool kucult, MenuNode _node)
+	public void Close(bool kucult, MenuNode _node = null)
 	{
 		if (!shouldAnimate)
 		{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Message = GameManager.Message;
 
 /// <summary>
 /// One inbox row; the message type is its key for reading and deleting.

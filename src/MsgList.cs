@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Message = GameManager.Message;
 
 /// <summary>
 /// Rebuilds inbox rows from GameManager each time it is enabled.

@@ -226,7 +226,7 @@ public class ReplayModeNode : MonoBehaviour
         SetVehicleStyle vehicleStyle = playerObj.GetComponent<SetVehicleStyle>();
         // vehicleStyleInd indexes colors or stickers depending on the style type, so it must be in
         // range of that array.
-        if (replayObj.vehicleStyle == VehicleStyleType.Color) //Type of vehicle style, such as color or pattern/sticker  
+        if (replayObj.vehicleStyle == VehiclePaintStyle.Color) //Type of vehicle style, such as color or pattern/sticker  
         {
             vehicleStyle.SetColor(vehicle.colors[replayObj.vehicleStyleInd].color, vehicle.defaultMaterial, false); // vehicleStyle  demek; renk mi uygulanacak yoksa desen mi
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Career;
 
 /// <summary>
 /// Fills the local and cloud columns of the progress comparison each time the window is shown.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Advertisements;
-using WelroLio;
 
 public class TopMsgUI : MonoBehaviour
 {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Prime31;
+using System.Collections.Generic;
 
 [System.Serializable]
 public class Checkpoint
@@ -40,5 +41,34 @@ public class Leaderboard
 		sceneName   = _sceneName;
         androidId     = _andorid_id;
         iosId = _ios_id;
+	}
+}
+
+/// <summary>
+/// One track as TrackObj holds it. weather is the name of its weather icon sprite, km the length
+/// shown on the track tile. timers holds one round timer per vehicle level; TrackObj.Init copies
+/// them into the two per-level maps, which are rebuilt at every start and never saved.
+/// </summary>
+[System.Serializable]
+public class Track
+{
+	public string sceneName;
+	public string trackName;
+	public int price;
+	public PriceType priceType;
+	public UIAtlas menuAtlas;
+	public string menuSpriteName;
+	public string weather;
+	public float km;
+	public Cubemap cubemap;
+	public List<TrackValue> timers = new List<TrackValue>();
+
+	[System.NonSerialized]
+	public Dictionary<int, float> timersByVehicleLevel = new Dictionary<int, float>();
+	[System.NonSerialized]
+	public Dictionary<int, int> aiCountByVehicleLevel = new Dictionary<int, int>();
+
+	public Track()
+	{
 	}
 }

@@ -179,6 +179,13 @@ public class UserBase : GameBase {
 		GetLocalOptions ();
 		GetLocalFrees ();
 		GetNativeResolution ();
+		GetLocalEvents ();
+		GetLocalTracks ();
+		GetLocalMessages ();
+		GetLocalChallenges ();
+		GetLocalReceivedChallenges ();
+		GetLocalChallengeResults ();
+		GetLastOvertakeVehicle ();
 
 	}
 
@@ -303,7 +310,7 @@ public class UserBase : GameBase {
 
 	void GetLocalMessages () {
 		if (ES2.Exists ("Mesajlar")) {
-			var msgs = Json.decode<Dictionary<object ,object>> (ES2.Load<string> ("Mesajlar"));
+			messages = Json.decode<Dictionary<MsgType, Message>> (ES2.Load<string> ("Mesajlar"));
 			RemoveOldMessages ();
 			// New messages come first, then newest by date. The rebuilt Dictionary keeps that
 			// order for enumeration as long as nothing is removed from it.
@@ -629,6 +636,17 @@ public class UserBase : GameBase {
 		usedFreeProducts = new List<int> ();
 		ES2.Save (usedFreeProducts, "bedavalar");
 
+		// Awake keeps what is in memory when a key is missing, so these sections are emptied here.
+		userTracks = new List<string> ();
+		userEvents = new Dictionary<string, List<UserEvent>> ();
+		messages = new Dictionary<MsgType, Message> ();
+		statics = new UserStatics ();
+		userHiScores = new List<UserHiScore> ();
+		friends = new List<UserFriend> ();
+		challengerGames = new Dictionary<string, ChallengerGame> ();
+		challengedGames = new List<ChallengedGame> ();
+		challengeResults = new List<ChallengeResult> ();
+
 		// Re-running awake reloads every section and recreates default options, because "Ayarlar"
 		// was deleted.
 		OnUserBaseAwake ();
@@ -824,7 +842,7 @@ public class UserBase : GameBase {
 		SaveLocalProfile ();
 	}
 
-	public void Login (SocialMediaName media, Action<long> action = null, long _score = 0) {
+	public void Login (SocialMediaName media = SocialMediaName.GameServices, Action<long> action = null, long _score = 0) {
 		// A game services login is skipped entirely when the player turned the services off in
 		// options.
 		if (media == SocialMediaName.GameServices && !options.gameservices) {
@@ -895,6 +913,10 @@ public class UserBase : GameBase {
 
 				if (Delegates.OnServiceLoggedIn != null) {
 					Delegates.OnServiceLoggedIn (media, social.isLoggedIn (media));
+				}
+				if (social.isLoggedIn (media) && gameServices.shouldSyncServices) {
+					SyncScores ();
+					SyncAchievements ();
 				}
 				if (Delegates.OnSomethingLoading != null) {
 					Delegates.OnSomethingLoading (false, string.Empty, string.Empty, 1f, true, 5f);
@@ -1192,7 +1214,7 @@ public class UserBase : GameBase {
 		SendSyncServer (true, ServerSyncType.Read, null);
 	}
 
-	public void SendSyncServer (bool m_recover, ServerSyncType syncType, SyncDataType[] syncDataTypes) {
+	public void SendSyncServer (bool m_recover, ServerSyncType syncType, SyncDataType[] syncDataTypes = null) {
 
 		if (!IsServerLoggedIn ()) {
 			Custom.DebugLog ("KULLANICI GiRiS YAPMAMIS", Custom.DebugType.ServerSync);

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using Career;
 
 /// <summary>
 /// Shows either local or cloud progress, chosen by syncType in the inspector.

@@ -1,0 +1,11 @@
+/// <summary>
+/// On-screen driving button.
+/// </summary>
+public enum ControlButtonType
+{
+	Left,
+	Right,
+	Forward,
+	Backward,
+	Handbrake
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Driving assistance level.
+/// </summary>
+public enum ControlType
+{
+	Easy,
+	Pro
+}

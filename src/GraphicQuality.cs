@@ -1,0 +1,8 @@
+/// <summary>
+/// Material quality of the cars.
+/// </summary>
+public enum GraphicQuality
+{
+	NORMAL,
+	LOW
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Currency a price is paid in.
+/// </summary>
+public enum PriceType
+{
+	Money,
+	Gold
+}

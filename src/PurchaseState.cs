@@ -1,0 +1,10 @@
+/// <summary>
+/// Outcome of a store purchase.
+/// </summary>
+public enum PurchaseState
+{
+	Failed,
+	Cancelled,
+	Queued,
+	Succeed
+}

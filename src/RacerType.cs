@@ -1,0 +1,9 @@
+/// <summary>
+/// Owner of a recorded replay; saved as its number.
+/// </summary>
+public enum RacerType
+{
+	Player,
+	Ghost,
+	AI
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// State of a replay recorder.
+/// </summary>
+public enum RecordingState
+{
+	Stopped,
+	Recording
+}

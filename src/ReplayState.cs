@@ -1,0 +1,10 @@
+/// <summary>
+/// Playback state of a replay.
+/// </summary>
+public enum ReplayState
+{
+	Initialize,
+	Ready,
+	Playback,
+	PlaybackFinished
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Store platform an achievement is reported on.
+/// </summary>
+public enum SocialPlatform
+{
+	Both,
+	Android,
+	IOS
+}

@@ -1,0 +1,273 @@
+// Stand-in for Unity IAP (namespace UnityEngine.Purchasing): a store that registers the game's products and
+// declines every purchase, unless a test approved it through StandInBilling.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+	public enum ProductType { Consumable, NonConsumable, Subscription }
+
+	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+
+	public enum PurchaseFailureReason
+	{
+		PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled,
+		PaymentDeclined, DuplicateTransaction, Unknown
+	}
+
+	public enum PurchaseProcessingResult { Complete, Pending }
+
+	public interface IPurchasingModule { }
+
+	public interface IExtensionProvider { }
+
+	public interface IStoreListener
+	{
+		void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+		void OnInitializeFailed(InitializationFailureReason error);
+		PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+		void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+	}
+
+	public interface IStoreController
+	{
+		ProductCollection products { get; }
+		void InitiatePurchase(Product product);
+		void InitiatePurchase(string productId);
+		void ConfirmPendingPurchase(Product product);
+		void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
+	}
+
+	public class StandardPurchasingModule : IPurchasingModule
+	{
+		static StandardPurchasingModule instance;
+
+		public static StandardPurchasingModule Instance()
+		{
+			return instance ?? (instance = new StandardPurchasingModule());
+		}
+	}
+
+	public class ConfigurationBuilder
+	{
+		internal readonly List<ProductDefinition> definitions = new List<ProductDefinition>();
+
+		public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest)
+		{
+			if (first == null)
+				throw new ArgumentNullException(nameof(first));
+			return new ConfigurationBuilder();
+		}
+
+		/// <summary>A repeated id keeps its first registration.</summary>
+		public ConfigurationBuilder AddProduct(string id, ProductType type)
+		{
+			if (string.IsNullOrEmpty(id))
+				throw new ArgumentException("Product id is empty.", nameof(id));
+			if (!definitions.Exists(d => d.id == id))
+				definitions.Add(new ProductDefinition(id, id, type));
+			return this;
+		}
+	}
+
+	public class ProductDefinition
+	{
+		public ProductDefinition(string id, string storeSpecificId, ProductType type)
+		{
+			this.id = id;
+			this.storeSpecificId = storeSpecificId;
+			this.type = type;
+		}
+
+		public string id { get; private set; }
+		public string storeSpecificId { get; private set; }
+		public ProductType type { get; private set; }
+
+		public override bool Equals(object obj)
+		{
+			return obj is ProductDefinition other && other.id == id;
+		}
+
+		public override int GetHashCode()
+		{
+			return id.GetHashCode();
+		}
+	}
+
+	/// <summary>The stand-in store knows no prices: the title is the product id and the price string is empty.</summary>
+	public class ProductMetadata
+	{
+		public ProductMetadata(string localizedTitle, string localizedPriceString)
+		{
+			this.localizedTitle = localizedTitle;
+			this.localizedPriceString = localizedPriceString;
+		}
+
+		public string localizedTitle { get; private set; }
+		public string localizedPriceString { get; private set; }
+	}
+
+	public class Product
+	{
+		internal Product(ProductDefinition definition)
+		{
+			this.definition = definition;
+			metadata = new ProductMetadata(definition.id, string.Empty);
+			availableToPurchase = true;
+		}
+
+		public ProductDefinition definition { get; private set; }
+		public ProductMetadata metadata { get; private set; }
+		public bool availableToPurchase { get; private set; }
+		public string receipt { get; internal set; }
+		public string transactionID { get; internal set; }
+		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
+
+		public override string ToString()
+		{
+			return definition.id;
+		}
+	}
+
+	public class ProductCollection
+	{
+		Product[] products;
+
+		internal ProductCollection(Product[] products)
+		{
+			this.products = products;
+		}
+
+		internal void Replace(Product[] products)
+		{
+			this.products = products;
+		}
+
+		public Product[] all { get { return products; } }
+
+		public Product WithID(string id)
+		{
+			return products.FirstOrDefault(p => p.definition.id == id);
+		}
+
+		public Product WithStoreSpecificID(string id)
+		{
+			return products.FirstOrDefault(p => p.definition.storeSpecificId == id);
+		}
+	}
+
+	public class PurchaseEventArgs
+	{
+		internal PurchaseEventArgs(Product purchasedProduct)
+		{
+			this.purchasedProduct = purchasedProduct;
+		}
+
+		public Product purchasedProduct { get; private set; }
+	}
+
+	public static class UnityPurchasing
+	{
+		/// <summary>The listener hears back a frame later, as from a real store.</summary>
+		public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+		{
+			if (listener == null)
+				throw new ArgumentNullException(nameof(listener));
+			Product[] products = builder.definitions.Select(d => new Product(d)).ToArray();
+			StoreCallbacks.NextFrame(() =>
+			{
+				if (products.Length == 0)
+					listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+				else
+					listener.OnInitialized(new StandInStoreController(listener, products), new StandInExtensions());
+			});
+		}
+	}
+
+	sealed class StandInExtensions : IExtensionProvider { }
+
+	sealed class StandInStoreController : IStoreController
+	{
+		readonly IStoreListener listener;
+		readonly ProductCollection collection;
+		readonly HashSet<Product> pending = new HashSet<Product>();
+		Product inProgress;
+
+		public StandInStoreController(IStoreListener listener, Product[] products)
+		{
+			this.listener = listener;
+			collection = new ProductCollection(products);
+		}
+
+		public ProductCollection products { get { return collection; } }
+
+		public void InitiatePurchase(string productId)
+		{
+			Product product = collection.WithID(productId);
+			if (product == null)
+			{
+				StoreCallbacks.NextFrame(() => listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable));
+				return;
+			}
+			InitiatePurchase(product);
+		}
+
+		/// <summary>
+		/// Declined as unpaid, unless StandInBilling approved this product: then ProcessPurchase gets a receipt.
+		/// Every answer comes a frame later; a second purchase while one is open fails as pending.
+		/// </summary>
+		public void InitiatePurchase(Product product)
+		{
+			if (product == null || !collection.all.Contains(product))
+			{
+				StoreCallbacks.NextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
+				return;
+			}
+			if (inProgress != null)
+			{
+				StoreCallbacks.NextFrame(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ExistingPurchasePending));
+				return;
+			}
+			inProgress = product;
+			bool approved = StandInBilling.TakeApproval(product.definition.id);
+			StoreCallbacks.NextFrame(() =>
+			{
+				inProgress = null;
+				if (!approved)
+				{
+					Debug.Log("Unity IAP (stand-in): purchase of " + product.definition.id + " declined.");
+					listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+					return;
+				}
+				product.transactionID = "GPA.standin-" + Guid.NewGuid().ToString("N");
+				product.receipt = StandInBilling.MakeReceipt(product);
+				if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
+					pending.Add(product);
+			});
+		}
+
+		public void ConfirmPendingPurchase(Product product)
+		{
+			if (product != null)
+				pending.Remove(product);
+		}
+
+		/// <summary>Products already registered are kept; new definitions are added to the collection.</summary>
+		public void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback)
+		{
+			var added = new List<Product>(collection.all);
+			foreach (ProductDefinition d in products)
+			{
+				if (!added.Exists(p => p.definition.Equals(d)))
+					added.Add(new Product(d));
+			}
+			collection.Replace(added.ToArray());
+			StoreCallbacks.NextFrame(() =>
+			{
+				if (successCallback != null)
+					successCallback();
+			});
+		}
+	}
+}

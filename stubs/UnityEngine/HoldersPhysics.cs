@@ -1,0 +1,195 @@
+// Stand-in for Unity's physics types: Rigidbody, Collider (Box, Mesh, Wheel), Collision, WheelHit, WheelFrictionCurve,
+// RaycastHit, Physics, PhysicMaterial, QueryTriggerInteraction (engine not available here). There is no physics
+// simulation: the types keep their values; forces change the velocity once and nothing moves by itself.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Rigidbody : Component
+	{
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public float mass { get; set; } = 1f;
+		public bool isKinematic { get; set; }
+		// Local to the body's transform.
+		public Vector3 centerOfMass { get; set; }
+
+		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
+
+		// A continuous force acting for one physics step: the velocity changes by force / mass * fixedDeltaTime.
+		// A kinematic body ignores forces.
+		public void AddForce(Vector3 force)
+		{
+			if (isKinematic || mass <= 0f)
+				return;
+			velocity += force / mass * Time.fixedDeltaTime;
+		}
+
+		// Only the linear part is applied: no inertia tensor is modelled, so the torque of the offset is left out.
+		public void AddForceAtPosition(Vector3 force, Vector3 position)
+		{
+			AddForce(force);
+		}
+
+		// Velocity of a world point moving with the body: v + w x (p - centre of mass).
+		public Vector3 GetPointVelocity(Vector3 worldPoint)
+		{
+			return velocity + Vector3.Cross(angularVelocity, worldPoint - worldCenterOfMass);
+		}
+	}
+
+	public class PhysicMaterial : Object
+	{
+		public PhysicMaterial() { }
+	}
+
+	public class Collider : Component
+	{
+		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
+		public PhysicMaterial sharedMaterial { get; set; }
+
+		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+	}
+
+	public class BoxCollider : Collider
+	{
+	}
+
+	public class MeshCollider : Collider
+	{
+	}
+
+	public struct WheelFrictionCurve
+	{
+		public float extremumValue { get; set; }
+	}
+
+	public struct WheelHit
+	{
+		public Collider collider { get; set; }
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public Vector3 forwardDir { get; set; }
+		public Vector3 sidewaysDir { get; set; }
+		public float force { get; set; }
+		public float sidewaysSlip { get; set; }
+	}
+
+	public struct RaycastHit
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+	}
+
+	public class WheelCollider : Collider
+	{
+		public float motorTorque { get; set; }
+		public float brakeTorque { get; set; }
+		public float steerAngle { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float suspensionDistance { get; set; } = 0.3f;
+		// Local to the collider's transform.
+		public Vector3 center { get; set; }
+		public WheelFrictionCurve sidewaysFriction { get; set; } = new WheelFrictionCurve { extremumValue = 1f };
+
+		// Nothing is ever under the wheel (no physics): always false and an empty hit.
+		public bool GetGroundHit(out WheelHit hit)
+		{
+			hit = new WheelHit();
+			return false;
+		}
+
+		// The wheel hangs at full suspension travel below its centre, turned by the steer angle.
+		public void GetWorldPose(out Vector3 pos, out Quaternion quat)
+		{
+			pos = transform.TransformPoint(center) - transform.up * suspensionDistance;
+			quat = transform.rotation * Quaternion.Euler(0f, steerAngle, 0f);
+		}
+	}
+
+	// Contact data passed to OnCollisionEnter/Stay/Exit; there is no physics, so whoever calls those makes one.
+	public class Collision
+	{
+		public Collision() { }
+
+		public Collision(Collider collider, Vector3 relativeVelocity)
+		{
+			this.collider = collider;
+			this.relativeVelocity = relativeVelocity;
+		}
+
+		public Collider collider { get; private set; }
+		public Vector3 relativeVelocity { get; private set; }
+		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
+	}
+
+	public enum QueryTriggerInteraction
+	{
+		UseGlobal = 0,
+		Ignore = 1,
+		Collide = 2
+	}
+
+	public static class Physics
+	{
+		static readonly HashSet<long> ignoredLayerPairs = new HashSet<long>();
+		static readonly List<KeyValuePair<Collider, Collider>> ignoredColliderPairs = new List<KeyValuePair<Collider, Collider>>();
+
+		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+		public static void IgnoreCollision(Collider collider1, Collider collider2)
+		{
+			IgnoreCollision(collider1, collider2, true);
+		}
+
+		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
+		{
+			ignoredColliderPairs.RemoveAll(p => (ReferenceEquals(p.Key, collider1) && ReferenceEquals(p.Value, collider2)) || (ReferenceEquals(p.Key, collider2) && ReferenceEquals(p.Value, collider1)));
+			if (ignore)
+				ignoredColliderPairs.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
+		}
+
+		public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
+		{
+			return ignoredColliderPairs.Exists(p => (ReferenceEquals(p.Key, collider1) && ReferenceEquals(p.Value, collider2)) || (ReferenceEquals(p.Key, collider2) && ReferenceEquals(p.Value, collider1)));
+		}
+
+		public static void IgnoreLayerCollision(int layer1, int layer2)
+		{
+			IgnoreLayerCollision(layer1, layer2, true);
+		}
+
+		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
+		{
+			if (ignore)
+				ignoredLayerPairs.Add(LayerPair(layer1, layer2));
+			else
+				ignoredLayerPairs.Remove(LayerPair(layer1, layer2));
+		}
+
+		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
+		{
+			return ignoredLayerPairs.Contains(LayerPair(layer1, layer2));
+		}
+
+		static long LayerPair(int a, int b)
+		{
+			return a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
+		}
+
+		// No colliders exist for a query to find: nothing is written to results and the count is 0.
+		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
+		{
+			return 0;
+		}
+
+		// Back to the start state (on Engine.Reset, through EngineRestState).
+		internal static void ResetState()
+		{
+			gravity = new Vector3(0f, -9.81f, 0f);
+			ignoredLayerPairs.Clear();
+			ignoredColliderPairs.Clear();
+		}
+	}
+}
