@@ -110,6 +110,7 @@ public class GSLeaderboardsUI : MonoBehaviour
         // list; several score types show the score-type list.
         if (_mode.leaderboardScoreTypes.Length == 1)
 		{
+            selectedScoreType = _mode.leaderboardScoreTypes[0];
             if (_mode.trackInfos.Length == 1)
 			{
                 Leaderboard lb = GameManager.Instance.SelectLeaderboard(_mode.modeType.Type, _mode.leaderboardScoreTypes[0], _mode.trackInfos[0].trackObj.m_track.sceneName);
@@ -119,7 +120,6 @@ public class GSLeaderboardsUI : MonoBehaviour
                     Debug.Log("Leaderboard yok: " + _mode.modeType.Type + " " + _mode.leaderboardScoreTypes[0] + " " + _mode.trackInfos[0].trackObj.m_track.sceneName);
 					return;
 				}
-                selectedScoreType = _mode.leaderboardScoreTypes[0];
                 ShowUsers(lb.leaderboardId, _mode.title.GetLocalizeStr());
 			}
 			else

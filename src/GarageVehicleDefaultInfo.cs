@@ -20,8 +20,8 @@ public class GarageVehicleDefaultInfo : MonoBehaviour {
 		if(price != null){
 
 			// This is looked up on every enable, but priceLabel is used only in the not-owned
-			// branch.
-			priceLabel = price.GetComponentInChildren<UILabel>();
+			// branch; the price is hidden after an owned car, so inactive children count.
+			priceLabel = price.GetComponentInChildren<UILabel>(true);
 
 		}
 

@@ -26,8 +26,6 @@ public class LeaderboardTrackNode : MonoBehaviour {
         Track track = (Track)node.GetObject();
         leaderboard = GameManager.Instance.SelectLeaderboard(leaderboardsParent.selectedMode != null ? leaderboardsParent.selectedMode.modeType.Type : null, leaderboardsParent.selectedScoreType, track.sceneName);
         trackName.text = track.trackName;
-        categoryName.Localize(Custom.ToString(leaderboardsParent.selectedScoreType, false, false));
-        categoryIcon.spriteName = Custom.ToString(leaderboardsParent.selectedScoreType, false, false) + icon;
     }
 	
     /// <summary>

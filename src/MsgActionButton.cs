@@ -25,7 +25,8 @@ public class MsgActionButton : MonoBehaviour {
 			}
 			break;
 		}
-		// The message is deleted for every action, including ones the switch does not handle.
-		GetComponentInParent<MsgWindow> ().DeleteCurrentMsg ();
+		// The message is deleted for every action, including ones the switch does not handle, and also
+		// when the inbox was just closed.
+		GetComponentInParent<MsgWindow> (true).DeleteCurrentMsg ();
 	}
 }

@@ -13,7 +13,12 @@ public class SyncProgressButton : MonoBehaviour
 
     void OnClick()
     {
-        
+        if (MenuManager.Instance != null)
+        {
+            MenuManager.Instance.recoverProfileButtonClicked = false;
+            MenuManager.Instance.syncProfileButtonClicked = true;
+        }
+        GameManager.Instance.SendSyncServer(false, ServerSyncType.Write);
     }
 }
 

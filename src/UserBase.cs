@@ -1067,6 +1067,7 @@ public class UserBase : GameBase {
 			!Custom.IsPassTime (profile.last_sync, serverSyncTime)
 		) {
 			Custom.DebugLog ("sunucuya baglanmayacagiz, sync suresi dolmadi.", Custom.DebugType.ServerLogin);
+			StartCoroutine (CheckNewChallenges ());
 			yield break;
 		}
 
@@ -1204,6 +1205,7 @@ public class UserBase : GameBase {
 		yield return null;
 		if (goToSync)
 			SendSyncServer (true, ServerSyncType.Read, null);
+		StartCoroutine (CheckNewChallenges ());
 	}
 
 	public void Recover () {
@@ -1254,6 +1256,9 @@ public class UserBase : GameBase {
 		}
 		if (syncDataTypes.ToList ().Contains (SyncDataType.All) || syncDataTypes.ToList ().Contains (SyncDataType.HiScores)) {
 			form.AddField ("hiscores", userHiScores);
+		}
+		if (syncDataTypes.ToList ().Contains (SyncDataType.All) || syncDataTypes.ToList ().Contains (SyncDataType.Tracks)) {
+			form.AddField ("tracks", userTracks);
 		}
 
 		form.AddField ("s", Custom.ToString (syncType, false, false));
@@ -1362,6 +1367,11 @@ public class UserBase : GameBase {
 			}
 		}
 		remoteDataSummary.trackCount = remoteTrackCount;
+
+		object responseStatics = null;
+		if (response.TryGetValue ("statics", out responseStatics)) {
+			remoteUser.statics = Json.decodeObject<UserStatics> (responseStatics) ?? remoteUser.statics;
+		}
 
 
 		// best times

@@ -6,10 +6,11 @@ using UnityEngine.SocialPlatforms;
 
 namespace GooglePlayGames
 {
-	/// <summary>The one local player: id "local-player", name "Local Player", email "local.player@example.com".</summary>
+	/// <summary>The one local player: id "local-player" (a test may sign in another account by setting PlayerId), name
+	/// "Local Player", email "local.player@example.com".</summary>
 	public class PlayGamesLocalUser : ILocalUser
 	{
-		public const string PlayerId = "local-player";
+		public static string PlayerId = "local-player";
 		public const string PlayerName = "Local Player";
 		public const string PlayerEmail = "local.player@example.com";
 
