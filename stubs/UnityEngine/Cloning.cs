@@ -132,8 +132,8 @@ namespace UnityEngine
 		}
 
 		// Unity objects: the clone's counterpart when inside the cloned hierarchy, else the same reference. Arrays and
-		// lists: new ones with copied items. [Serializable] game classes and structs: copied field by field. Anything
-		// else (values, strings, the stand-ins' own data types) as it is.
+		// lists: new ones with copied items. [Serializable] classes and structs: copied field by field. Anything
+		// else (values, strings) as it is.
 		static object CopyValue(object v, Dictionary<object, object> map, int depth)
 		{
 			object mapped;
@@ -160,7 +160,7 @@ namespace UnityEngine
 				}
 				return list;
 			}
-			if (type.IsPrimitive || type.IsEnum || type.Assembly == typeof(Cloner).Assembly || !type.IsDefined(typeof(SerializableAttribute), false))
+			if (type.IsPrimitive || type.IsEnum || !type.IsDefined(typeof(SerializableAttribute), false))
 				return v;
 			ConstructorInfo ctor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
 			object copy = type.IsValueType ? RuntimeHelpers.GetObjectValue(v) : ctor != null ? ctor.Invoke(null) : RuntimeHelpers.GetUninitializedObject(type);
