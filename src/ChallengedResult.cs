@@ -15,7 +15,8 @@ public class ChallengedResult : MonoBehaviour
     void OnEnable()
     {
         win.SetActive(GameManager.Instance.currentChallengedGame.isWinner());
-        lost.SetActive(GameManager.Instance.currentChallengedGame.isLoser());
+        // A lost challenge keeps a score of 0 (AbortChallengedGame), so the loss is read from the result.
+        lost.SetActive(GameManager.Instance.currentChallengeResult.isLoser(GameManager.Instance.clientId));
         draw.SetActive(GameManager.Instance.currentChallengedGame.isChallengeDraw());
     }
 }
