@@ -1,8 +1,7 @@
 /// <summary>
-/// Game services achievement kind: unlocked at once, or unlocked by steps.
+/// Game services achievement kind: unlocked at once.
 /// </summary>
 public enum AchievementScoreType
 {
-	Standard,
-	Incremental
+	Standard
 }

@@ -3,7 +3,4 @@
 /// </summary>
 public interface IMenuButton
 {
-	void OnClick();
-
-	void SetProperties(MenuWindow _window, MenuNode _node);
 }

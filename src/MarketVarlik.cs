@@ -10,8 +10,4 @@ public class MarketVarlik
 	public string tip;
 	public PriceType enumTip;
 	public int oyunPara;
-
-	public MarketVarlik()
-	{
-	}
 }

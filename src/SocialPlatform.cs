@@ -3,7 +3,5 @@
 /// </summary>
 public enum SocialPlatform
 {
-	Both,
-	Android,
-	IOS
+	Both
 }

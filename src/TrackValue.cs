@@ -9,8 +9,4 @@ public class TrackValue
 {
 	public int vehicleLevel;
 	public float val;
-
-	public TrackValue()
-	{
-	}
 }
