@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-	public enum ShowResult { Failed, Skipped, Finished }
+	public enum ShowResult { Failed }
 
 	public class ShowOptions
 	{
@@ -12,8 +12,6 @@ namespace UnityEngine.Advertisements
 
 	public static class Advertisement
 	{
-		public static bool isSupported { get { return false; } }
-
 		public static bool isInitialized { get; private set; }
 
 		public static void Initialize(string gameId, bool testMode = false)

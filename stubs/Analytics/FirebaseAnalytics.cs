@@ -21,12 +21,6 @@ namespace Firebase.Analytics
 			Value = parameterValue;
 		}
 
-		public Parameter(string parameterName, double parameterValue)
-		{
-			Name = parameterName;
-			Value = parameterValue;
-		}
-
 		internal string Name { get; private set; }
 		internal object Value { get; private set; }
 	}

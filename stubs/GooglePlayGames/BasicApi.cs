@@ -12,8 +12,7 @@ namespace GooglePlayGames.BasicApi
 
 	public enum ResponseStatus
 	{
-		Success = 1, SuccessWithStale = 2, LicenseCheckFailed = -1, InternalError = -2, NotAuthorized = -3,
-		VersionUpdateRequired = -4, Timeout = -5
+		Success = 1, SuccessWithStale = 2, InternalError = -2, NotAuthorized = -3
 	}
 
 	public struct PlayGamesClientConfiguration
@@ -41,18 +40,14 @@ namespace GooglePlayGames.BasicApi
 
 	public class LeaderboardScoreData
 	{
-		internal LeaderboardScoreData(string id, ResponseStatus status)
+		internal LeaderboardScoreData(ResponseStatus status)
 		{
-			Id = id;
 			Status = status;
 			Scores = new IScore[0];
 		}
 
-		public string Id { get; private set; }
 		public ResponseStatus Status { get; private set; }
 		public bool Valid { get { return Status == ResponseStatus.Success || Status == ResponseStatus.SuccessWithStale; } }
-		public string Title { get; internal set; }
-		public ulong ApproximateCount { get; internal set; }
 		public IScore[] Scores { get; internal set; }
 		public IScore PlayerScore { get; internal set; }
 	}

@@ -28,7 +28,7 @@ namespace GooglePlayGames
 		PlayGamesPlatform(PlayGamesClientConfiguration config)
 		{
 			this.config = config;
-			user = new PlayGamesLocalUser(this);
+			user = new PlayGamesLocalUser();
 		}
 
 		public static bool DebugLogEnabled { get; set; }
@@ -96,7 +96,7 @@ namespace GooglePlayGames
 			{
 				if (!submitted.TryGetValue(board, out List<PlayGamesScore> list))
 					submitted[board] = list = new List<PlayGamesScore>();
-				list.Add(new PlayGamesScore(board, user.id, score, DateTime.UtcNow, 0));
+				list.Add(new PlayGamesScore(user.id, score, DateTime.UtcNow, 0));
 			}
 			Answer(callback, ok);
 		}
@@ -111,13 +111,12 @@ namespace GooglePlayGames
 			Log("LoadScores " + leaderboardId + " " + start + " " + rowCount + " " + collection + " " + timeSpan);
 			LeaderboardScoreData data;
 			if (!user.authenticated)
-				data = new LeaderboardScoreData(leaderboardId, ResponseStatus.NotAuthorized);
+				data = new LeaderboardScoreData(ResponseStatus.NotAuthorized);
 			else if (!Known(LeaderboardCatalogue(), leaderboardId, "leaderboard"))
-				data = new LeaderboardScoreData(leaderboardId, ResponseStatus.InternalError);
+				data = new LeaderboardScoreData(ResponseStatus.InternalError);
 			else
 			{
-				data = new LeaderboardScoreData(leaderboardId, ResponseStatus.Success);
-				data.Title = LeaderboardCatalogue()[leaderboardId];
+				data = new LeaderboardScoreData(ResponseStatus.Success);
 				DateTime since = timeSpan == LeaderboardTimeSpan.Daily ? DateTime.UtcNow.AddDays(-1)
 					: timeSpan == LeaderboardTimeSpan.Weekly ? DateTime.UtcNow.AddDays(-7) : DateTime.MinValue;
 				PlayGamesScore best = null;
@@ -131,10 +130,9 @@ namespace GooglePlayGames
 				}
 				if (best != null)
 				{
-					var ranked = new PlayGamesScore(leaderboardId, best.userID, best.value, best.date, 1);
+					var ranked = new PlayGamesScore(best.userID, best.value, best.date, 1);
 					data.PlayerScore = ranked;
 					data.Scores = rowCount > 0 ? new IScore[] { ranked } : new IScore[0];
-					data.ApproximateCount = 1;
 				}
 			}
 			if (callback != null)
@@ -187,11 +185,6 @@ namespace GooglePlayGames
 		public void ShowLeaderboardUI(string leaderboardId = null)
 		{
 			Debug.Log("Google Play Games (stand-in): leaderboard UI for " + (leaderboardId ?? "all boards") + " (not shown).");
-		}
-
-		public void ShowAchievementsUI()
-		{
-			Debug.Log("Google Play Games (stand-in): achievements UI (not shown).");
 		}
 
 		PlayGamesAchievement Achievement(string id)

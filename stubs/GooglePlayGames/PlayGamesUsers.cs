@@ -14,14 +14,12 @@ namespace GooglePlayGames
 		public const string PlayerName = "Local Player";
 		public const string PlayerEmail = "local.player@example.com";
 
-		readonly PlayGamesPlatform platform;
 		bool signedIn;
 		bool emailGranted;
 		Texture2D avatar;
 
-		internal PlayGamesLocalUser(PlayGamesPlatform platform)
+		internal PlayGamesLocalUser()
 		{
-			this.platform = platform;
 		}
 
 		/// <summary>Empty while signed out, as in the plug-in.</summary>
@@ -29,9 +27,7 @@ namespace GooglePlayGames
 		public string userName { get { return signedIn ? PlayerName : string.Empty; } }
 		/// <summary>Null unless signed in with a configuration that requested the email.</summary>
 		public string email { get { return signedIn && emailGranted ? PlayerEmail : null; } }
-		public bool isFriend { get { return false; } }
 		public bool authenticated { get { return signedIn; } }
-		public bool underage { get { return false; } }
 		/// <summary>The local player has no friends on the service.</summary>
 		public IUserProfile[] friends { get { return new IUserProfile[0]; } }
 
@@ -46,11 +42,6 @@ namespace GooglePlayGames
 					avatar = new Texture2D(96, 96, TextureFormat.RGBA32, false);
 				return avatar;
 			}
-		}
-
-		public void Authenticate(Action<bool> callback)
-		{
-			platform.Authenticate(callback);
 		}
 
 		public void LoadFriends(Action<bool> callback)
@@ -75,16 +66,14 @@ namespace GooglePlayGames
 
 	public class PlayGamesScore : IScore
 	{
-		internal PlayGamesScore(string leaderboardID, string userID, long value, DateTime date, int rank)
+		internal PlayGamesScore(string userID, long value, DateTime date, int rank)
 		{
-			this.leaderboardID = leaderboardID;
 			this.userID = userID;
 			this.value = value;
 			this.date = date;
 			this.rank = rank;
 		}
 
-		public string leaderboardID { get; private set; }
 		public string userID { get; private set; }
 		public long value { get; private set; }
 		public DateTime date { get; private set; }
@@ -102,7 +91,6 @@ namespace GooglePlayGames
 		public string id { get; private set; }
 		public double percentCompleted { get; private set; }
 		public bool completed { get { return percentCompleted >= 100.0; } }
-		public bool hidden { get { return false; } }
 		public DateTime lastReportedDate { get; private set; }
 
 		internal void Report(double progress)
@@ -127,10 +115,7 @@ namespace GooglePlayGames
 
 		public string id { get; private set; }
 		public string title { get; private set; }
-		public Texture2D image { get { return null; } }
 		public string achievedDescription { get { return string.Empty; } }
 		public string unachievedDescription { get { return string.Empty; } }
-		public bool hidden { get { return false; } }
-		public int points { get { return 0; } }
 	}
 }

@@ -5,13 +5,6 @@ using UnityEngine;
 /// <summary>Lays out its active children in cells, in child order.</summary>
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
 	/// <summary>Cells per line before a new line starts; 0 keeps everything on one line.</summary>
 	public int maxPerLine;
 	public float cellWidth = 200f;
@@ -33,7 +26,7 @@ public class UIGrid : UIWidgetContainer
 		}
 	}
 
-	/// <summary>Cells go right along x and lines go down y (Horizontal), or the other way round (Vertical).</summary>
+	/// <summary>Cells go right along x and lines go down y.</summary>
 	public void Reposition()
 	{
 		Transform t = transform;
@@ -48,9 +41,7 @@ public class UIGrid : UIWidgetContainer
 			int along = maxPerLine > 0 ? index % maxPerLine : index;
 			int line = maxPerLine > 0 ? index / maxPerLine : 0;
 			float z = child.localPosition.z;
-			child.localPosition = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * along, -cellHeight * line, z)
-				: new Vector3(cellWidth * line, -cellHeight * along, z);
+			child.localPosition = new Vector3(cellWidth * along, -cellHeight * line, z);
 			index++;
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for NGUI (the UI plug-in): tweens; not NGUI's own code. Written from the game's calls.
-// Nothing animates here: Begin sets the end value (to) at once and then runs onFinished; duration and delay are kept.
+// Nothing animates here: Begin sets the end value (to) at once and then runs onFinished; the delay is kept.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,7 +9,6 @@ public abstract class UITweener : MonoBehaviour
 	public static UITweener current;
 
 	public float delay;
-	public float duration = 1f;
 	public bool ignoreTimeScale = true;
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
@@ -33,11 +32,10 @@ public abstract class UITweener : MonoBehaviour
 	/// <summary>Applies the end value.</summary>
 	protected abstract void Apply();
 
-	/// <summary>Gets (or adds) the tween of type T on go and sets its timing.</summary>
-	protected static T Prepare<T>(GameObject go, float duration, float delay) where T : UITweener
+	/// <summary>Gets (or adds) the tween of type T on go and sets its delay.</summary>
+	protected static T Prepare<T>(GameObject go, float delay) where T : UITweener
 	{
 		T tween = NGUITools.AddMissingComponent<T>(go);
-		tween.duration = duration;
 		tween.delay = delay;
 		return tween;
 	}
@@ -76,7 +74,7 @@ public class TweenAlpha : UITweener
 
 	public static TweenAlpha Begin(GameObject go, float duration, float alpha, float delay = 0f)
 	{
-		TweenAlpha tween = Prepare<TweenAlpha>(go, duration, delay);
+		TweenAlpha tween = Prepare<TweenAlpha>(go, delay);
 		tween.to = alpha;
 		tween.Play();
 		return tween;
@@ -112,7 +110,7 @@ public class TweenFill : UITweener
 
 	public static TweenFill Begin(GameObject go, float duration, float fill)
 	{
-		TweenFill tween = Prepare<TweenFill>(go, duration, 0f);
+		TweenFill tween = Prepare<TweenFill>(go, 0f);
 		tween.to = fill;
 		tween.Play();
 		return tween;
@@ -131,7 +129,7 @@ public class TweenScale : UITweener
 
 	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
 	{
-		TweenScale tween = Prepare<TweenScale>(go, duration, 0f);
+		TweenScale tween = Prepare<TweenScale>(go, 0f);
 		tween.to = scale;
 		tween.Play();
 		return tween;
@@ -150,7 +148,7 @@ public class TweenPosition : UITweener
 
 	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
 	{
-		TweenPosition tween = Prepare<TweenPosition>(go, duration, 0f);
+		TweenPosition tween = Prepare<TweenPosition>(go, 0f);
 		tween.to = pos;
 		tween.Play();
 		return tween;

@@ -7,7 +7,6 @@ public class UICamera : MonoBehaviour
 {
 	public enum ControlScheme
 	{
-		Mouse,
 		Touch,
 		Controller,
 	}
@@ -16,7 +15,6 @@ public class UICamera : MonoBehaviour
 	{
 		None,
 		Always,
-		BasedOnDelta,
 	}
 
 	/// <summary>The pointer: its drag delta, and whether its release should still count as a click.</summary>

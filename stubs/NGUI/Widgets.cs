@@ -136,13 +136,11 @@ public class UIDrawCall : MonoBehaviour
 	public enum Clipping
 	{
 		None,
-		SoftClip,
 	}
 }
 
 /// <summary>
-/// Groups widgets. Its alpha is kept as a value (0..1). With clipping the visible area is baseClipRegion:
-/// the serialized clip range, centre (x, y) and size (z, w) in the panel's local space.
+/// Groups widgets. Its alpha is kept as a value (0..1). It does not clip.
 /// </summary>
 public class UIPanel : UIRect
 {
@@ -150,8 +148,6 @@ public class UIPanel : UIRect
 	private float mAlpha = 1f;
 	[SerializeField]
 	private UIDrawCall.Clipping mClipping = UIDrawCall.Clipping.None;
-	[SerializeField]
-	private Vector4 mClipRange = new Vector4(0f, 0f, 300f, 200f);
 
 	public override float alpha
 	{
@@ -164,18 +160,9 @@ public class UIPanel : UIRect
 		get { return mClipping; }
 	}
 
-	/// <summary>An active widget is visible when the panel does not clip or its position lies inside the clip area.</summary>
+	/// <summary>An active widget is visible: the panel does not clip.</summary>
 	public bool IsVisible(UIWidget w)
 	{
-		if (w == null || !w.gameObject.activeInHierarchy)
-		{
-			return false;
-		}
-		if (mClipping == UIDrawCall.Clipping.None)
-		{
-			return true;
-		}
-		Vector3 p = cachedTransform.InverseTransformPoint(w.cachedTransform.position);
-		return System.Math.Abs(p.x - mClipRange.x) <= mClipRange.z * 0.5f && System.Math.Abs(p.y - mClipRange.y) <= mClipRange.w * 0.5f;
+		return w != null && w.gameObject.activeInHierarchy;
 	}
 }

@@ -1,22 +1,21 @@
 // Stand-in for Unity IAP (namespace UnityEngine.Purchasing): a store that registers the game's products and
-// declines every purchase, unless a test approved it through StandInBilling.
+// declines every purchase.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-	public enum ProductType { Consumable, NonConsumable, Subscription }
+	public enum ProductType { Consumable }
 
-	public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+	public enum InitializationFailureReason { NoProductsAvailable }
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled,
-		PaymentDeclined, DuplicateTransaction, Unknown
+		ExistingPurchasePending, ProductUnavailable, UserCancelled, PaymentDeclined
 	}
 
-	public enum PurchaseProcessingResult { Complete, Pending }
+	public enum PurchaseProcessingResult { Complete }
 
 	public interface IPurchasingModule { }
 
@@ -34,7 +33,6 @@ namespace UnityEngine.Purchasing
 	{
 		ProductCollection products { get; }
 		void InitiatePurchase(Product product);
-		void InitiatePurchase(string productId);
 		void ConfirmPendingPurchase(Product product);
 		void FetchAdditionalProducts(HashSet<ProductDefinition> products, Action successCallback, Action<InitializationFailureReason> failCallback);
 	}
@@ -77,12 +75,10 @@ namespace UnityEngine.Purchasing
 		{
 			this.id = id;
 			this.storeSpecificId = storeSpecificId;
-			this.type = type;
 		}
 
 		public string id { get; private set; }
 		public string storeSpecificId { get; private set; }
-		public ProductType type { get; private set; }
 
 		public override bool Equals(object obj)
 		{
@@ -121,7 +117,6 @@ namespace UnityEngine.Purchasing
 		public ProductMetadata metadata { get; private set; }
 		public bool availableToPurchase { get; private set; }
 		public string receipt { get; internal set; }
-		public string transactionID { get; internal set; }
 		public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
 
 		public override string ToString()
@@ -146,11 +141,6 @@ namespace UnityEngine.Purchasing
 
 		public Product[] all { get { return products; } }
 
-		public Product WithID(string id)
-		{
-			return products.FirstOrDefault(p => p.definition.id == id);
-		}
-
 		public Product WithStoreSpecificID(string id)
 		{
 			return products.FirstOrDefault(p => p.definition.storeSpecificId == id);
@@ -159,11 +149,6 @@ namespace UnityEngine.Purchasing
 
 	public class PurchaseEventArgs
 	{
-		internal PurchaseEventArgs(Product purchasedProduct)
-		{
-			this.purchasedProduct = purchasedProduct;
-		}
-
 		public Product purchasedProduct { get; private set; }
 	}
 
@@ -191,7 +176,6 @@ namespace UnityEngine.Purchasing
 	{
 		readonly IStoreListener listener;
 		readonly ProductCollection collection;
-		readonly HashSet<Product> pending = new HashSet<Product>();
 		Product inProgress;
 
 		public StandInStoreController(IStoreListener listener, Product[] products)
@@ -202,20 +186,8 @@ namespace UnityEngine.Purchasing
 
 		public ProductCollection products { get { return collection; } }
 
-		public void InitiatePurchase(string productId)
-		{
-			Product product = collection.WithID(productId);
-			if (product == null)
-			{
-				StoreCallbacks.NextFrame(() => listener.OnPurchaseFailed(null, PurchaseFailureReason.ProductUnavailable));
-				return;
-			}
-			InitiatePurchase(product);
-		}
-
 		/// <summary>
-		/// Declined as unpaid, unless StandInBilling approved this product: then ProcessPurchase gets a receipt.
-		/// Every answer comes a frame later; a second purchase while one is open fails as pending.
+		/// Declined as unpaid. Every answer comes a frame later; a second purchase while one is open fails as pending.
 		/// </summary>
 		public void InitiatePurchase(Product product)
 		{
@@ -230,27 +202,17 @@ namespace UnityEngine.Purchasing
 				return;
 			}
 			inProgress = product;
-			bool approved = StandInBilling.TakeApproval(product.definition.id);
 			StoreCallbacks.NextFrame(() =>
 			{
 				inProgress = null;
-				if (!approved)
-				{
-					Debug.Log("Unity IAP (stand-in): purchase of " + product.definition.id + " declined.");
-					listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
-					return;
-				}
-				product.transactionID = "GPA.standin-" + Guid.NewGuid().ToString("N");
-				product.receipt = StandInBilling.MakeReceipt(product);
-				if (listener.ProcessPurchase(new PurchaseEventArgs(product)) == PurchaseProcessingResult.Pending)
-					pending.Add(product);
+				Debug.Log("Unity IAP (stand-in): purchase of " + product.definition.id + " declined.");
+				listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
 			});
 		}
 
+		// No purchase succeeds here, so none is ever pending.
 		public void ConfirmPendingPurchase(Product product)
 		{
-			if (product != null)
-				pending.Remove(product);
 		}
 
 		/// <summary>Products already registered are kept; new definitions are added to the collection.</summary>

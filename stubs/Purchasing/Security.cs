@@ -6,28 +6,16 @@ namespace UnityEngine.Purchasing.Security
 {
 	public interface IPurchaseReceipt
 	{
-		string productID { get; }
-		string transactionID { get; }
 	}
 
 	public class GooglePlayReceipt : IPurchaseReceipt
 	{
-		public GooglePlayReceipt(string productID, string transactionID)
-		{
-			this.productID = productID;
-			this.transactionID = transactionID;
-		}
-
 		public string productID { get; private set; }
 		public string transactionID { get; private set; }
 	}
 
 	public class IAPSecurityException : Exception
 	{
-		public IAPSecurityException()
-		{
-		}
-
 		public IAPSecurityException(string message) : base(message)
 		{
 		}

@@ -14,9 +14,6 @@ namespace TypeReferences
 	{
 		public ClassExtendsAttribute(Type baseType)
 		{
-			BaseType = baseType;
 		}
-
-		public Type BaseType { get; private set; }
 	}
 }

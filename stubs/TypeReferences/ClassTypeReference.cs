@@ -49,11 +49,6 @@ namespace TypeReferences
 			}
 		}
 
-		public static implicit operator Type(ClassTypeReference typeReference)
-		{
-			return typeReference == null ? null : typeReference.Type;
-		}
-
 		public static implicit operator ClassTypeReference(Type type)
 		{
 			return new ClassTypeReference(type);

@@ -12,7 +12,7 @@ namespace UnityEngine
 	{
 		const int MaxDepth = 10;
 
-		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Transform parent)
 		{
 			if (original == null)
 			{
@@ -35,23 +35,8 @@ namespace UnityEngine
 			Transform t = clone.m_Transform;
 			if (parent != null)
 			{
-				Vector3 worldPos = t.position;
-				Quaternion worldRot = t.rotation;
 				t.m_Parent = parent;
 				parent.m_Children.Add(t);
-				if (worldSpace)
-				{
-					t.position = worldPos;
-					t.rotation = worldRot;
-				}
-			}
-			if (position.HasValue)
-			{
-				t.position = position.Value;
-			}
-			if (rotation.HasValue)
-			{
-				t.rotation = rotation.Value;
 			}
 			foreach (GameObject go in GameObject.HierarchyOf(clone, true))
 			{

@@ -1,5 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (engine not available here).
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -33,27 +32,15 @@ namespace UnityEngine
 
 		public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
-		public bool CompareTag(string tag) { return m_GameObject.CompareTag(tag); }
-
 		public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_GameObject.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_GameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_GameObject.GetComponentInChildren<T>(false); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_GameObject.GetComponentsInChildren<T>(false); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_GameObject.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return m_GameObject.GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive) { return m_GameObject.GetComponentInParent<T>(includeInactive); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return m_GameObject.GetComponentsInParent<T>(includeInactive); }
 
 		public void SendMessage(string methodName) { m_GameObject.SendMessage(methodName); }
-		public void SendMessage(string methodName, object value) { m_GameObject.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, SendMessageOptions options) { m_GameObject.SendMessage(methodName, options); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_GameObject.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_GameObject.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_GameObject.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_GameObject.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component
@@ -99,8 +86,6 @@ namespace UnityEngine
 		{
 		}
 
-		public static void print(object message) { Debug.Log(message); }
-
 		// ---- coroutines (see Scheduler) ----
 
 		public Coroutine StartCoroutine(IEnumerator routine)
@@ -115,16 +100,11 @@ namespace UnityEngine
 
 		// Stops the coroutine started with this very iterator instance (a new iterator stops nothing).
 		public void StopCoroutine(IEnumerator routine) { Scheduler.Stop(this, c => ReferenceEquals(c.m_Routine, routine)); }
-		public void StopCoroutine(Coroutine routine) { Scheduler.Stop(this, c => ReferenceEquals(c, routine)); }
 		public void StopAllCoroutines() { Scheduler.Stop(this, c => true); }
 
 		// ---- Invoke timers by method name (scaled time) ----
 
-		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { Engine.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
+		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 		public void CancelInvoke(string methodName) { Engine.s_Invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-		public bool IsInvoking() { return Engine.s_Invokes.Exists(i => ReferenceEquals(i.owner, this)); }
-		public bool IsInvoking(string methodName) { return Engine.s_Invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 	}
 }

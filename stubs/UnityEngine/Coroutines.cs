@@ -39,30 +39,6 @@ namespace UnityEngine
 		public virtual void Reset() { }
 	}
 
-	// Waits in unscaled time; the instance can be yielded again (the wait restarts).
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		float m_Until = -1f;
-
-		public WaitForSecondsRealtime(float time) { waitTime = time; }
-
-		public float waitTime { get; set; }
-
-		public override bool keepWaiting
-		{
-			get
-			{
-				if (m_Until < 0f)
-				{
-					m_Until = Time.realtimeSinceStartup + waitTime;
-				}
-				bool wait = Time.realtimeSinceStartup + Scheduler.Epsilon < m_Until;
-				m_Until = wait ? m_Until : -1f;
-				return wait;
-			}
-		}
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_Owner;

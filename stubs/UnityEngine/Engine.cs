@@ -53,18 +53,6 @@ namespace UnityEngine
 			return condition();
 		}
 
-		// What the player sends when the application gains or loses focus.
-		public static void SendApplicationFocus(bool focus)
-		{
-			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
-			{
-				if (!mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
-				{
-					Messages.Send(mb, "OnApplicationFocus", focus);
-				}
-			}
-		}
-
 		// Destroys everything (kept objects too), and clears the clock, the scenes, the timers and Input.
 		public static void Reset()
 		{
@@ -85,7 +73,6 @@ namespace UnityEngine
 			Scheduler.s_PendingOps.Clear();
 			Time.ResetClock();
 			SceneManager.ResetScenes();
-			PlayerPrefs.ResetCache();
 			Resetting?.Invoke();
 		}
 
@@ -174,18 +161,17 @@ namespace UnityEngine
 			internal MonoBehaviour owner;
 			internal string method;
 			internal float time;
-			internal float repeat;
 		}
 
-		internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+		internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
 		{
 			if (!owner.m_Destroyed)
 			{
-				s_Invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + Math.Max(0f, delay), repeat = repeat });
+				s_Invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + Math.Max(0f, delay) });
 			}
 		}
 
-		// Due timers fire once a frame each, also on disabled behaviours; a destroyed owner drops them.
+		// Due timers fire once, also on disabled behaviours; a destroyed owner drops them.
 		static void RunInvokes()
 		{
 			float now = Time.time + Scheduler.Epsilon;
@@ -193,14 +179,7 @@ namespace UnityEngine
 			{
 				if (e.time > now || !s_Invokes.Contains(e))
 					continue;
-				if (e.repeat > 0f && !e.owner.m_Destroyed)
-				{
-					e.time += e.repeat;
-				}
-				else
-				{
-					s_Invokes.Remove(e);
-				}
+				s_Invokes.Remove(e);
 				if (!e.owner.m_Destroyed && !Messages.Send(e.owner, e.method, null))
 				{
 					Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
@@ -212,7 +191,7 @@ namespace UnityEngine
 	// The simulated clock: each frame advances by 1/60 s (capped by maximumDeltaTime) times timeScale.
 	public class Time
 	{
-		static float s_Time, s_DeltaTime, s_UnscaledTime, s_FixedTime, s_FixedAccumulator, s_LevelLoadTime;
+		static float s_Time, s_DeltaTime, s_UnscaledTime, s_FixedTime, s_FixedAccumulator;
 		static float s_TimeScale = 1f, s_FixedDeltaTime = 0.02f, s_MaximumDeltaTime = 1f / 3f;
 		static int s_FrameCount;
 		static bool s_InFixed;
@@ -222,7 +201,6 @@ namespace UnityEngine
 		public static float unscaledTime { get { return s_UnscaledTime; } }
 		public static float unscaledDeltaTime { get { return s_FrameCount > 0 ? Engine.FrameDelta : 0f; } }
 		public static float realtimeSinceStartup { get { return s_UnscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time - s_LevelLoadTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 
 		public static float timeScale { get { return s_TimeScale; } set { s_TimeScale = Math.Max(0f, value); } }
@@ -256,11 +234,10 @@ namespace UnityEngine
 		}
 
 		internal static void EndFixedStep() { s_InFixed = false; }
-		internal static void LevelLoaded() { s_LevelLoadTime = s_Time; }
 
 		internal static void ResetClock()
 		{
-			s_Time = s_DeltaTime = s_UnscaledTime = s_FixedTime = s_FixedAccumulator = s_LevelLoadTime = 0f;
+			s_Time = s_DeltaTime = s_UnscaledTime = s_FixedTime = s_FixedAccumulator = 0f;
 			s_TimeScale = 1f;
 			s_FixedDeltaTime = 0.02f;
 			s_MaximumDeltaTime = 1f / 3f;

@@ -13,16 +13,7 @@ namespace UnityEngine
 		string m_Tag = "Untagged";
 		int m_Layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, true) { }
-
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type t in components)
-			{
-				AddComponent(t);
-			}
-		}
 
 		internal GameObject(string name, bool register)
 		{
@@ -39,8 +30,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 
 		public string tag { get { return m_Tag; } set { m_Tag = string.IsNullOrEmpty(value) ? "Untagged" : value; } }
-
-		public bool CompareTag(string tag) { return m_Tag == tag; }
 
 		public int layer
 		{
@@ -121,7 +110,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(this, true, includeInactive, false).ToArray(); }
 		public T GetComponentInParent<T>() { return GetComponentInParent<T>(false); }
 		public T GetComponentInParent<T>(bool includeInactive) { return First(InParents<T>(includeInactive, true)); }
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return InParents<T>(includeInactive, false).ToArray(); }
 
 		static T First<T>(List<T> list) { return list.Count > 0 ? list[0] : default(T); }
 
@@ -182,20 +170,10 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
 		public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			Deliver(new List<GameObject> { this }, methodName, value, options);
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			Deliver(HierarchyOf(this, false), methodName, parameter, options);
 		}
 
 		static void Deliver(List<GameObject> targets, string methodName, object value, SendMessageOptions options)
@@ -218,30 +196,6 @@ namespace UnityEngine
 		}
 
 		// ---- static lookup (active objects only) ----
-
-		public static GameObject Find(string name)
-		{
-			if (string.IsNullOrEmpty(name))
-				return null;
-			foreach (GameObject go in Engine.s_All.ToArray())
-			{
-				if (go.activeInHierarchy && PathMatches(go.m_Transform, name))
-					return go;
-			}
-			return null;
-		}
-
-		// "a/b/c" names the object c whose parent is b whose parent is a; a leading '/' asks for a root.
-		static bool PathMatches(Transform t, string path)
-		{
-			string[] parts = path.TrimStart('/').Split('/');
-			for (int i = parts.Length - 1; i >= 0; i--, t = t.m_Parent)
-			{
-				if (t == null || t.m_GameObject.name != parts[i])
-					return false;
-			}
-			return !path.StartsWith("/") || t == null;
-		}
 
 		public static GameObject FindGameObjectWithTag(string tag) { return First(new List<GameObject>(FindGameObjectsWithTag(tag))); }
 

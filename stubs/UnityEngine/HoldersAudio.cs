@@ -12,17 +12,14 @@ namespace UnityEngine
 		public float volume { get; set; } = 1f;
 		public float pitch { get; set; } = 1f;
 		public bool loop { get; set; }
-		public bool mute { get; set; }
 
-		// Playing from Play until Stop or Pause (a clip has no length here, so it never ends by itself).
+		// Playing from Play until Stop (a clip has no length here, so it never ends by itself).
 		public bool isPlaying { get; private set; }
 
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
 
 		// A one-shot sound does not change what the source is playing.
-		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 }

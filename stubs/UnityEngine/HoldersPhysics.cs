@@ -1,7 +1,6 @@
 // Stand-in for Unity's physics types: Rigidbody, Collider (Box, Mesh, Wheel), Collision, WheelHit, WheelFrictionCurve,
 // RaycastHit, Physics, PhysicMaterial, QueryTriggerInteraction (engine not available here). There is no physics
 // simulation: the types keep their values; forces change the velocity once and nothing moves by itself.
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -46,7 +45,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public PhysicMaterial sharedMaterial { get; set; }
 
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
@@ -113,12 +111,6 @@ namespace UnityEngine
 	{
 		public Collision() { }
 
-		public Collision(Collider collider, Vector3 relativeVelocity)
-		{
-			this.collider = collider;
-			this.relativeVelocity = relativeVelocity;
-		}
-
 		public Collider collider { get; private set; }
 		public Vector3 relativeVelocity { get; private set; }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
@@ -126,33 +118,16 @@ namespace UnityEngine
 
 	public enum QueryTriggerInteraction
 	{
-		UseGlobal = 0,
-		Ignore = 1,
 		Collide = 2
 	}
 
 	public static class Physics
 	{
-		static readonly HashSet<long> ignoredLayerPairs = new HashSet<long>();
-		static readonly List<KeyValuePair<Collider, Collider>> ignoredColliderPairs = new List<KeyValuePair<Collider, Collider>>();
-
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
-		public static void IgnoreCollision(Collider collider1, Collider collider2)
-		{
-			IgnoreCollision(collider1, collider2, true);
-		}
-
+		// No collisions happen here, so there is nothing to ignore.
 		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
 		{
-			ignoredColliderPairs.RemoveAll(p => (ReferenceEquals(p.Key, collider1) && ReferenceEquals(p.Value, collider2)) || (ReferenceEquals(p.Key, collider2) && ReferenceEquals(p.Value, collider1)));
-			if (ignore)
-				ignoredColliderPairs.Add(new KeyValuePair<Collider, Collider>(collider1, collider2));
-		}
-
-		public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-		{
-			return ignoredColliderPairs.Exists(p => (ReferenceEquals(p.Key, collider1) && ReferenceEquals(p.Value, collider2)) || (ReferenceEquals(p.Key, collider2) && ReferenceEquals(p.Value, collider1)));
 		}
 
 		public static void IgnoreLayerCollision(int layer1, int layer2)
@@ -160,22 +135,9 @@ namespace UnityEngine
 			IgnoreLayerCollision(layer1, layer2, true);
 		}
 
+		// As IgnoreCollision: nothing to ignore.
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
 		{
-			if (ignore)
-				ignoredLayerPairs.Add(LayerPair(layer1, layer2));
-			else
-				ignoredLayerPairs.Remove(LayerPair(layer1, layer2));
-		}
-
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
-		{
-			return ignoredLayerPairs.Contains(LayerPair(layer1, layer2));
-		}
-
-		static long LayerPair(int a, int b)
-		{
-			return a < b ? ((long)a << 32) | (uint)b : ((long)b << 32) | (uint)a;
 		}
 
 		// No colliders exist for a query to find: nothing is written to results and the count is 0.
@@ -188,8 +150,6 @@ namespace UnityEngine
 		internal static void ResetState()
 		{
 			gravity = new Vector3(0f, -9.81f, 0f);
-			ignoredLayerPairs.Clear();
-			ignoredColliderPairs.Clear();
 		}
 	}
 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's rendering types: Camera, Material, Renderer, MeshRenderer, MeshFilter, Mesh, Light,
-// ParticleSystem and Gizmos (engine not available here). Nothing is drawn: the types keep their values.
+// ParticleSystem and Gizmos (engine not available here). Nothing is drawn: the types keep their values (a material
+// only its colours, a mesh no normals).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -58,8 +59,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
-		readonly Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
 
 		// Unity makes materials from a shader; there are no shaders here, so a material starts empty.
 		public Material() { }
@@ -73,26 +72,14 @@ namespace UnityEngine
 			return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
 		}
 
-		public void SetFloat(string name, float value) { floats[name] = value; }
+		// Nothing reads floats or textures back, so they are not kept.
+		public void SetFloat(string name, float value) { }
 
-		public float GetFloat(string name)
-		{
-			float f;
-			return floats.TryGetValue(name, out f) ? f : 0f;
-		}
-
-		public void SetTexture(string name, Texture value) { textures[name] = value; }
-
-		public Texture GetTexture(string name)
-		{
-			Texture t;
-			return textures.TryGetValue(name, out t) ? t : null;
-		}
+		public void SetTexture(string name, Texture value) { }
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled { get; set; } = true;
 		public Material sharedMaterial { get; set; }
 	}
 
@@ -128,7 +115,6 @@ namespace UnityEngine
 	public class Mesh : Object
 	{
 		Vector3[] m_Vertices = new Vector3[0];
-		Vector3[] m_Normals = new Vector3[0];
 		Vector2[] m_UV = new Vector2[0];
 		int[] m_Triangles = new int[0];
 
@@ -138,7 +124,6 @@ namespace UnityEngine
 		{
 			name = source.name;
 			m_Vertices = (Vector3[])source.m_Vertices.Clone();
-			m_Normals = (Vector3[])source.m_Normals.Clone();
 			m_UV = (Vector2[])source.m_UV.Clone();
 			m_Triangles = (int[])source.m_Triangles.Clone();
 			bounds = source.bounds;
@@ -149,8 +134,6 @@ namespace UnityEngine
 			get { return (Vector3[])m_Vertices.Clone(); }
 			set { m_Vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
 		}
-
-		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } }
 
 		public Vector2[] uv
 		{
@@ -183,7 +166,6 @@ namespace UnityEngine
 		public void Clear()
 		{
 			m_Vertices = new Vector3[0];
-			m_Normals = new Vector3[0];
 			m_UV = new Vector2[0];
 			m_Triangles = new int[0];
 			bounds = new Bounds();
@@ -208,22 +190,9 @@ namespace UnityEngine
 			bounds = b;
 		}
 
-		// Vertex normals: the area-weighted sum of the normals of the triangles using each vertex (Unity winds
-		// front faces clockwise in its left-handed space).
+		// Nothing reads normals back, so none are kept.
 		public void RecalculateNormals()
 		{
-			Vector3[] n = new Vector3[m_Vertices.Length];
-			for (int i = 0; i + 2 < m_Triangles.Length; i += 3)
-			{
-				int a = m_Triangles[i], b = m_Triangles[i + 1], c = m_Triangles[i + 2];
-				Vector3 face = Vector3.Cross(m_Vertices[b] - m_Vertices[a], m_Vertices[c] - m_Vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			m_Normals = n;
 		}
 	}
 
@@ -233,7 +202,7 @@ namespace UnityEngine
 		public float shadowStrength { get; set; } = 1f;
 	}
 
-	// No particles are simulated. A system emits while it plays (looping: until stopped; otherwise for
+	// No particles are simulated. A system emits while it plays (looping: without end; otherwise for
 	// "duration" seconds of game time after Play) and is alive while it emits and for "startLifetime" seconds after.
 	// It starts playing when created (Unity's "play on awake").
 	public class ParticleSystem : Component
@@ -242,27 +211,13 @@ namespace UnityEngine
 		public float duration { get; set; } = 5f;
 		public float startLifetime { get; set; } = 5f;
 
-		bool playing;
 		float playStartTime;
-		float emissionEndTime = float.NegativeInfinity;
 
 		public ParticleSystem() { Play(); }
 
-		public bool isPlaying { get { return playing && (loop || Time.time < playStartTime + duration); } }
-
 		public void Play()
 		{
-			playing = true;
 			playStartTime = Time.time;
-		}
-
-		public void Stop()
-		{
-			if (isPlaying)
-				emissionEndTime = Time.time;
-			else if (playing)
-				emissionEndTime = playStartTime + duration;
-			playing = false;
 		}
 
 		public bool IsAlive(bool withChildren)
@@ -282,7 +237,7 @@ namespace UnityEngine
 
 		bool AliveSelf()
 		{
-			float end = playing ? (loop ? float.PositiveInfinity : playStartTime + duration) : emissionEndTime;
+			float end = loop ? float.PositiveInfinity : playStartTime + duration;
 			return Time.time < end + startLifetime;
 		}
 	}

@@ -8,8 +8,6 @@ namespace UnityEngine
 		[SerializeField] float m_InTangent;
 		[SerializeField] float m_OutTangent;
 
-		public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
-
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
 			m_Time = time;

@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		public const float PI = (float)System.Math.PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI / 180f;
 		public const float Rad2Deg = 180f / PI;
 		public static readonly float Epsilon = float.Epsilon;
@@ -13,13 +12,8 @@ namespace UnityEngine
 		public static float Sin(float f) { return (float)System.Math.Sin(f); }
 		public static float Cos(float f) { return (float)System.Math.Cos(f); }
 		public static float Tan(float f) { return (float)System.Math.Tan(f); }
-		public static float Asin(float f) { return (float)System.Math.Asin(f); }
-		public static float Acos(float f) { return (float)System.Math.Acos(f); }
-		public static float Atan(float f) { return (float)System.Math.Atan(f); }
 		public static float Atan2(float y, float x) { return (float)System.Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)System.Math.Sqrt(f); }
-		public static float Pow(float f, float p) { return (float)System.Math.Pow(f, p); }
-		public static float Exp(float power) { return (float)System.Math.Exp(power); }
 
 		public static float Abs(float f) { return System.Math.Abs(f); }
 		public static int Abs(int value) { return System.Math.Abs(value); }
@@ -29,21 +23,8 @@ namespace UnityEngine
 		public static float Max(float a, float b) { return a > b ? a : b; }
 		public static int Max(int a, int b) { return a > b ? a : b; }
 
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-				return 0f;
-			float m = values[0];
-			for (int i = 1; i < values.Length; i++)
-				if (values[i] > m)
-					m = values[i];
-			return m;
-		}
-
 		// Midpoints round to the even neighbour, as System.Math.Round.
-		public static float Round(float f) { return (float)System.Math.Round(f); }
 		public static float Floor(float f) { return (float)System.Math.Floor(f); }
-		public static float Ceil(float f) { return (float)System.Math.Ceiling(f); }
 		public static int RoundToInt(float f) { return (int)System.Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)System.Math.Floor(f); }
 		public static int CeilToInt(float f) { return (int)System.Math.Ceiling(f); }
@@ -126,11 +107,6 @@ namespace UnityEngine
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		}
 
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-
 		// Critically damped spring towards target; smoothTime is roughly the time to get there. The exponential
 		// decay is approximated by 1/(1+k+0.48k^2+0.235k^3) (Game Programming Gems 4, ch. 1.10).
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
@@ -153,17 +129,6 @@ namespace UnityEngine
 				currentVelocity = 0f;
 			}
 			return output;
-		}
-
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			target = current + DeltaAngle(current, target);
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
 		}
 
 		// Gradient noise in 0..1 (about 0.5 on average), smooth in x and y, the same for the same input.
@@ -237,13 +202,6 @@ namespace UnityEngine
 	{
 		static System.Random generator = new System.Random();
 		static readonly object gate = new object();
-
-		// Restarts the sequence from a seed (same seed, same numbers).
-		public static void InitState(int seed)
-		{
-			lock (gate)
-				generator = new System.Random(seed);
-		}
 
 		// 0..1, both ends included.
 		public static float value

@@ -17,14 +17,6 @@ namespace UnityEngine
 
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
-		public Quaternion normalized { get { return Normalize(this); } }
-
-		public Vector3 eulerAngles
-		{
-			get { return ToEuler(this); }
-			set { this = Euler(value); }
-		}
-
 		public static Quaternion Normalize(Quaternion q)
 		{
 			float mag = (float)System.Math.Sqrt(Dot(q, q));
@@ -49,42 +41,6 @@ namespace UnityEngine
 		{
 			// Rotation about z first, then x, then y: q = qy * qx * qz.
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-		}
-
-		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
-
-		static Vector3 ToEuler(Quaternion q)
-		{
-			q = Normalize(q);
-			double x = q.x, y = q.y, z = q.z, w = q.w;
-			// R = Ry * Rx * Rz: row 1 of R is (cx sz, cx cz, -sx), column 2 is (sy cx, -sx, cy cx), row 2 starts
-			// with -sy (when z is 0).
-			double m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
-			double m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
-			double m12 = 2 * (y * z - w * x);
-			double m00 = 1 - 2 * (y * y + z * z), m20 = 2 * (x * z - w * y);
-			double cx = System.Math.Sqrt(m10 * m10 + m11 * m11);
-			double ex = System.Math.Atan2(-m12, cx);
-			// At (or next to) x = +-90 y and z turn about the same axis; y takes it all when exactly there.
-			double ey = cx > 1e-6 ? System.Math.Atan2(m02, m22) : System.Math.Atan2(-m20, m00);
-			// z is what is left after undoing y and x: (qy * qx)^-1 * q, a turn about z. Taking it from the rest
-			// keeps the three angles consistent near the poles, where y and z alone are ill-determined.
-			double hy = ey * 0.5, hx = ex * 0.5;
-			double px = System.Math.Cos(hy) * System.Math.Sin(hx), py = System.Math.Sin(hy) * System.Math.Cos(hx);
-			double pz = -System.Math.Sin(hy) * System.Math.Sin(hx), pw = System.Math.Cos(hy) * System.Math.Cos(hx);
-			double rz = pw * z - pz * w - px * y + py * x;
-			double rw = pw * w + px * x + py * y + pz * z;
-			double ez = 2 * System.Math.Atan2(rz, rw);
-			return new Vector3(WrapDegrees(ex * Mathf.Rad2Deg), WrapDegrees(ey * Mathf.Rad2Deg), WrapDegrees(ez * Mathf.Rad2Deg));
-		}
-
-		static float WrapDegrees(double angle)
-		{
-			angle %= 360.0;
-			if (angle < 0)
-				angle += 360.0;
-			float f = (float)angle + 0f;
-			return f >= 360f ? 0f : f;
 		}
 
 		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
@@ -158,13 +114,6 @@ namespace UnityEngine
 			return new Quaternion(-rotation.x / sq, -rotation.y / sq, -rotation.z / sq, rotation.w / sq);
 		}
 
-		// Angle in degrees between two rotations.
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-			return dot > 1f - kEpsilon ? 0f : (float)System.Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-		}
-
 		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		// Normalized linear interpolation along the shorter way.
@@ -196,14 +145,6 @@ namespace UnityEngine
 			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
 		}
 
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float angle = Angle(from, to);
-			if (angle == 0f)
-				return to;
-			return SlerpUnclamped(from, to, Mathf.Min(1f, maxDegreesDelta / angle));
-		}
-
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
 		{
 			return new Quaternion(
@@ -220,10 +161,6 @@ namespace UnityEngine
 			Vector3 t = 2f * Vector3.Cross(u, point);
 			return point + rotation.w * t + Vector3.Cross(u, t);
 		}
-
-		// Equal when they describe the same rotation (within Unity's tolerance).
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 1f - kEpsilon; }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
 		public override bool Equals(object other)
 		{

@@ -14,11 +14,6 @@ namespace UnityEngine
 			fields.Add(new KeyValuePair<string, string>(fieldName, value ?? ""));
 		}
 
-		public void AddField(string fieldName, int i)
-		{
-			AddField(fieldName, i.ToString(System.Globalization.CultureInfo.InvariantCulture));
-		}
-
 		// name=value pairs joined by '&', both url-encoded (UTF-8, space as '+').
 		public byte[] data
 		{

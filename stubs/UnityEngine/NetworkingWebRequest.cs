@@ -9,8 +9,6 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] received;
 
-		public byte[] data { get { return received; } }
-
 		// The received body as UTF-8 text; "" before anything arrived.
 		public string text { get { return received == null ? "" : Encoding.UTF8.GetString(received); } }
 	}
@@ -21,12 +19,9 @@ namespace UnityEngine.Networking
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request, System.Threading.Tasks.Task work) : base(work)
+		internal UnityWebRequestAsyncOperation(System.Threading.Tasks.Task work) : base(work)
 		{
-			webRequest = request;
 		}
-
-		public UnityWebRequest webRequest { get; private set; }
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -61,7 +56,7 @@ namespace UnityEngine.Networking
 			if (exchange != null)
 				throw new InvalidOperationException("UnityWebRequest has already been sent; its request cannot be sent again.");
 			exchange = WebTransport.Start(url, method, uploadData, contentType);
-			return new UnityWebRequestAsyncOperation(this, exchange.task);
+			return new UnityWebRequestAsyncOperation(exchange.task);
 		}
 
 		// Old name of SendWebRequest.
@@ -81,7 +76,6 @@ namespace UnityEngine.Networking
 
 		public bool isNetworkError { get { return isDone && exchange.isNetworkError; } }
 		public bool isHttpError { get { return isDone && exchange.isHttpError; } }
-		public long responseCode { get { return isDone ? exchange.responseCode : 0; } }
 
 		// Null when the request succeeded (or is not finished).
 		public string error { get { return isDone ? exchange.error : null; } }

@@ -12,23 +12,19 @@ namespace UnityEngine.SceneManagement
 {
 	public enum LoadSceneMode
 	{
-		Single = 0,
-		Additive = 1
+		Single = 0
 	}
 
 	public struct Scene
 	{
 		readonly string m_Name;
-		readonly int m_BuildIndex;
 
-		internal Scene(string name, int buildIndex)
+		internal Scene(string name)
 		{
 			m_Name = name;
-			m_BuildIndex = buildIndex;
 		}
 
 		public string name { get { return m_Name; } }
-		public int buildIndex { get { return m_Name != null ? m_BuildIndex : -1; } }
 		public bool IsValid() { return m_Name != null; }
 	}
 
@@ -37,7 +33,7 @@ namespace UnityEngine.SceneManagement
 		// The build list: 0 the boot scene, 1 the menu; any other name is added when first loaded.
 		static readonly List<string> s_Build = new List<string> { "Boot", "Menu" };
 		static readonly List<(Scene scene, LoadSceneMode mode, AsyncOperation op)> s_Pending = new List<(Scene, LoadSceneMode, AsyncOperation)>();
-		static Scene s_Active = new Scene("Boot", 0);
+		static Scene s_Active = new Scene("Boot");
 
 		public static event Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
@@ -45,16 +41,13 @@ namespace UnityEngine.SceneManagement
 		{
 			s_Build.RemoveRange(2, s_Build.Count - 2);
 			s_Pending.Clear();
-			s_Active = new Scene("Boot", 0);
+			s_Active = new Scene("Boot");
 		}
 
 		public static Scene GetActiveScene() { return s_Active; }
 
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Queue(ByName(sceneName), mode, 0.9f); }
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Queue(ByIndex(sceneBuildIndex), mode, 0.9f); }
-		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return Queue(ByName(sceneName), mode, 0f); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return Queue(ByIndex(sceneBuildIndex), mode, 0f); }
@@ -65,7 +58,7 @@ namespace UnityEngine.SceneManagement
 			{
 				s_Build.Add(name);
 			}
-			return new Scene(name, s_Build.IndexOf(name));
+			return new Scene(name);
 		}
 
 		static Scene ByIndex(int index)
@@ -75,7 +68,7 @@ namespace UnityEngine.SceneManagement
 				Debug.LogError("Cannot load scene: Invalid scene with build index: " + index);
 				return default(Scene);
 			}
-			return new Scene(s_Build[index], index);
+			return new Scene(s_Build[index]);
 		}
 
 		static AsyncOperation Queue(Scene scene, LoadSceneMode mode, float progress)
@@ -112,7 +105,6 @@ namespace UnityEngine.SceneManagement
 						}
 					}
 					s_Active = scene;
-					Time.LevelLoaded();
 				}
 				op.SetDone();
 				sceneLoaded?.Invoke(scene, mode);

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
 	public enum Space
 	{
-		World = 0,
 		Self = 1
 	}
 
@@ -109,14 +108,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform c in m_Children.ToArray())
-			{
-				c.SetParent(null, true);
-			}
-		}
-
 		public IEnumerator GetEnumerator() { return m_Children.ToArray().GetEnumerator(); }
 
 		// ---- local and world pose ----
@@ -180,35 +171,18 @@ namespace UnityEngine
 			return new Vector3(Div(v.x, m_LocalScale.x), Div(v.y, m_LocalScale.y), Div(v.z, m_LocalScale.z));
 		}
 
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 		public Vector3 InverseTransformDirection(Vector3 direction) { return TMath.Inverse(rotation) * direction; }
 
 		static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
 		// ---- motion ----
 
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position = position + (relativeTo == Space.World ? translation : TransformDirection(translation));
-		}
-
 		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers, Space.Self); }
 
 		public void Rotate(Vector3 eulers, Space relativeTo)
 		{
 			Quaternion q = Quaternion.Euler(eulers.x, eulers.y, eulers.z);
-			if (relativeTo == Space.Self)
-			{
-				localRotation = m_LocalRotation * q;
-			}
-			else
-			{
-				rotation = q * rotation;
-			}
+			localRotation = m_LocalRotation * q;
 		}
 
 		public void LookAt(Transform target)
