@@ -91,7 +91,6 @@ namespace UnityEngine.Purchasing
 		}
 	}
 
-	/// <summary>The stand-in store knows no prices: the title is the product id and the price string is empty.</summary>
 	public class ProductMetadata
 	{
 		public ProductMetadata(string localizedTitle, string localizedPriceString)
@@ -109,9 +108,20 @@ namespace UnityEngine.Purchasing
 		internal Product(ProductDefinition definition)
 		{
 			this.definition = definition;
-			metadata = new ProductMetadata(definition.id, string.Empty);
+			(string title, string price) listed;
+			metadata = PriceList.TryGetValue(definition.id, out listed) ? new ProductMetadata(listed.title, listed.price) : new ProductMetadata(definition.id, string.Empty);
 			availableToPurchase = true;
 		}
+
+		/// <summary>The stand-in store's own listing, as its console would hold it: product id to localized title and price.
+		/// A product missing from it has its id as title and no price.</summary>
+		static readonly Dictionary<string, (string title, string price)> PriceList = new Dictionary<string, (string title, string price)>
+		{
+			{ "com.example.driveline.coins_small", ("50,000 Coins (Driveline)", "$0.99") },
+			{ "com.example.driveline.coins_large", ("250,000 Coins (Driveline)", "$3.99") },
+			{ "com.example.driveline.gold_small", ("100 Gold (Driveline)", "$1.99") },
+			{ "com.example.driveline.starter", ("Starter Pack (Driveline)", "$4.99") }
+		};
 
 		public ProductDefinition definition { get; private set; }
 		public ProductMetadata metadata { get; private set; }
