@@ -730,16 +730,17 @@ public class GameManager : UserBase
 		}
 	}
 	
-	public string GetCareerProgress()
+	public string GetCareerProgress(Dictionary<string, List<UserEvent>> events = null)
 	{
+		events = events ?? userEvents;
 		int eventTotal = 0;
 		int eventComplete = 0;
 		
 		for(int i=0; i<seasons.Length; i++)
 		{
 			eventTotal+=seasons[i].careerEvents.Length;
-			if(userEvents.ContainsKey(seasons[i].id))
-				eventComplete+=userEvents[seasons[i].id].Count;
+			if(events.ContainsKey(seasons[i].id))
+				eventComplete+=events[seasons[i].id].Count;
 		}
 		
 		// Skips the division when nothing is done; a season list with no events at all would

@@ -14,6 +14,7 @@ public class RemoteUser
 	public UserStatics statics = new UserStatics();
 	public List<UserHiScore> userHiScores = new List<UserHiScore>();
 	public List<string> userTracks = new List<string>();
+	public Dictionary<string, List<UserEvent>> userEvents = new Dictionary<string, List<UserEvent>>();
 
 	public RemoteUser()
 	{

@@ -1260,6 +1260,9 @@ public class UserBase : GameBase {
 		if (syncDataTypes.ToList ().Contains (SyncDataType.All) || syncDataTypes.ToList ().Contains (SyncDataType.Tracks)) {
 			form.AddField ("tracks", userTracks);
 		}
+		if (syncDataTypes.ToList ().Contains (SyncDataType.All)) {
+			form.AddField ("events", userEvents);
+		}
 
 		form.AddField ("s", Custom.ToString (syncType, false, false));
 		form.AddField ("v", appVersion);
@@ -1372,6 +1375,10 @@ public class UserBase : GameBase {
 		if (response.TryGetValue ("statics", out responseStatics)) {
 			remoteUser.statics = Json.decodeObject<UserStatics> (responseStatics) ?? remoteUser.statics;
 		}
+		object responseEvents = null;
+		if (response.TryGetValue ("events", out responseEvents)) {
+			remoteUser.userEvents = Json.decodeObject<Dictionary<string, List<UserEvent>>> (responseEvents) ?? remoteUser.userEvents;
+		}
 
 
 		// best times
@@ -1401,7 +1408,12 @@ public class UserBase : GameBase {
 		}
 		remoteDataSummary.last_sync = Custom.UtcTimestampNow ();
 		this.SaveRemoteDataSummary ();
-		// Recovering replaces local finance, vehicles, statics, scores and tracks with the remote
+		// The cloud column of the recover window (SyncProgressWindow) shows this copy.
+		if (MenuManager.Instance != null) {
+			MenuManager.Instance.syncRemoteProgress = new SyncDisplayData { userName = profile.display_name, money = remoteFinance.money, gold = remoteFinance.gold,
+				vehicles = remoteVehicleCount, tracks = remoteTrackCount, careerProgress = GameManager.Instance.GetCareerProgress (remoteUser.userEvents) };
+		}
+		// Recovering replaces local finance, vehicles, statics, scores, tracks and career events with the remote
 		// copy and saves them. Without it, the data is only summarised for the UI.
 		if (m_recover) {
 			OverrideProgress ();
@@ -1424,6 +1436,7 @@ public class UserBase : GameBase {
 		statics = remoteUser.statics;
 		userHiScores = remoteUser.userHiScores;
 		userTracks = remoteUser.userTracks;
+		userEvents = remoteUser.userEvents;
 		SaveLocalHiScores ();
 		SaveLocalFinance ();
 		SaveLocalVehicleInventory ();

@@ -24,7 +24,7 @@ namespace GameServer
 		/// </summary>
 		public string source;
 		/// <summary>
-		/// The saved sections by reply key: finance, vehicles, tracks, hiscores, statics.
+		/// The saved sections by reply key: finance, vehicles, tracks, hiscores, statics, events.
 		/// </summary>
 		public readonly Dictionary<string, JToken> progress = new Dictionary<string, JToken>();
 	}
@@ -44,8 +44,11 @@ namespace GameServer
 		// The sync form's key of each section and the key it is kept and answered under.
 		static readonly (string sent, string kept)[] Sections =
 		{
-			("finance", "finance"), ("vehicle_inventory", "vehicles"), ("tracks", "tracks"), ("hiscores", "hiscores"), ("statics", "statics")
+			("finance", "finance"), ("vehicle_inventory", "vehicles"), ("tracks", "tracks"), ("hiscores", "hiscores"), ("statics", "statics"),
+			("events", "events")
 		};
+		// The fields of the sync form's profile that the player edits in the game.
+		static readonly string[] EditedProfile = { "display_name", "age", "country", "gender" };
 		const string CodeChars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 
 		readonly List<Player> players = new List<Player>();
@@ -87,8 +90,9 @@ namespace GameServer
 		}
 
 		/// <summary>
-		/// Profile/user_sync.php: a write keeps every section sent; a read keeps only the sections not saved yet
-		/// and tells whether the others differ from the saved ones (diff_state). Answers friends and what is saved.
+		/// Profile/user_sync.php: a write keeps the profile's edited fields and every section sent; a read keeps
+		/// only the sections not saved yet and tells whether the others differ from the saved ones (diff_state).
+		/// Answers friends and what is saved.
 		/// </summary>
 		public JObject Sync(JObject request)
 		{
@@ -96,6 +100,11 @@ namespace GameServer
 			Player player = Find(profile == null ? 0 : Id(profile["client_id"]));
 			bool write = Text(request, "s") == "Write";
 			bool differ = false;
+			foreach (string field in EditedProfile)
+			{
+				if (write && profile[field] != null)
+					player.profile[field] = profile[field].DeepClone();
+			}
 			foreach ((string sent, string kept) in Sections)
 			{
 				JToken value = request[sent];
@@ -194,7 +203,7 @@ namespace GameServer
 			{
 				{ "clientId", friend.id }, { "displayName", friend.profile["display_name"] }, { "token", friend.code },
 				{ "mediaId", friend.profile["gs_id"] }, { "source", friend.source },
-				{ "currentVehicleId", vehicles is JObject ? vehicles["currentVehicleId"] : null },
+				{ "currentVehicleId", vehicles is JObject ? vehicles["currentVehicleId"] : string.Empty },
 				{ "deleted", friendship != null && friendship.deletedBy != 0 ? 1 : 0 },
 				{ "won", statics is JObject && statics["won"] != null ? statics["won"] : 0 },
 				{ "lose", statics is JObject && statics["lose"] != null ? statics["lose"] : 0 },
