@@ -33,8 +33,8 @@ public class ChallengeFriendNode : MonoBehaviour
     }
 
     /// <summary>
-    /// Each row starts selected. A row whose bound object is not a UserFriend hides itself and
-    /// skips setup.
+    /// Each row starts selected, in the list too. A row whose bound object is not a UserFriend
+    /// hides itself and skips setup.
     /// </summary>
     void OnEnable()
     {
@@ -51,6 +51,7 @@ public class ChallengeFriendNode : MonoBehaviour
             gameObject.SetActive(false);
             return;
         }
+        friendlist.Toggle(true, friend.clientId);
 
         friendName.text = friend.displayName;
 

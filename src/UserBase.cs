@@ -164,8 +164,8 @@ public class UserBase : GameBase {
 		loginInProgress = false;
 		social.Init ();
 
-		// The download coroutine is created once here, and GetWaitingChallenge starts this same
-		// instance when a pending challenge exists.
+		// Each GetWaitingChallenge replaces this with a fresh download coroutine, since a finished
+		// one cannot run again.
 		downloadChallengeCoroutine = DownloadWaitingChallenge ();
 
 		GetLocalProfile ();
@@ -1654,7 +1654,7 @@ public class UserBase : GameBase {
 		// Starts only when a pending challenge with a positive server id was set by
 		// CheckNewChallenges.
 		if (waitingDownloadChallenge != null && waitingDownloadChallenge.server_id > 0) {
-			StartCoroutine (downloadChallengeCoroutine);
+			StartCoroutine (downloadChallengeCoroutine = DownloadWaitingChallenge ());
 			return true;
 		}
 		return false;
