@@ -170,6 +170,7 @@ public class AIManager : MonoBehaviour
 
 			Transform point;
 			int waypointInd;
+			int laps = player.laps;
 			if (spawned < spawnpoints.Length)
 			{
 				point = spawnpoints[spawned].transform;
@@ -179,19 +180,22 @@ public class AIManager : MonoBehaviour
 			{
 				if (waypoints == null || waypoints.Length == 0)
 					break;
-				waypointInd = (Mathf.Max(player.currentWaypointInd, 0) + aheadWaypoints + aheadSpawned * waypointSpacing) % waypoints.Length;
+				waypointInd = Mathf.Max(player.currentWaypointInd, 0) + aheadWaypoints + aheadSpawned * waypointSpacing;
+				// A waypoint past the circuit's end lies past the line (at waypoint 0): a lap further.
+				laps += waypointInd / waypoints.Length;
+				waypointInd %= waypoints.Length;
 				point = waypoints[waypointInd];
 				aheadSpawned++;
 			}
 
-			Spawn(ai, point, waypointInd, player.laps);
+			Spawn(ai, point, waypointInd, laps);
 			spawned++;
 		}
 	}
 
 	/// <summary>
 	/// The car's route starts at its waypoint (WaypointProgressTracker builds it from there), on
-	/// the player's lap.
+	/// the lap that waypoint is on.
 	/// </summary>
 	void Spawn(VehicleAIControl ai, Transform point, int waypointInd, int laps)
 	{

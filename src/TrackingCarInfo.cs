@@ -26,10 +26,10 @@ public class TrackingCarInfo : MonoBehaviour
 	public bool goingToWrongWay;
 
 	/// <summary>
-	/// Laps completed in this round. An AI car counts every crossing of the line. The player's
-	/// crossing counts only after he has driven at least half of the waypoints since his last
-	/// crossing, so the crossing that starts the round, or driving back and forth over the line,
-	/// adds no lap.
+	/// Laps completed in this round. A crossing of the line counts only after the car has driven at
+	/// least half of the waypoints since its last crossing, so the crossing that starts the round,
+	/// or driving back and forth over the line, adds no lap. An AI car put on the track later starts
+	/// with the waypoints from the line (at waypoint 0) to its own.
 	/// </summary>
 	[HideInInspector]
 	public int laps;
@@ -152,7 +152,7 @@ public class TrackingCarInfo : MonoBehaviour
 	void OnEnable()
 	{
 		Delegates.OnLevelStateChanged += OnLevelStateChanged;
-		stepsSinceLine = 0;
+		stepsSinceLine = isPlayer ? 0 : Mathf.Max(currentWaypointInd, 0);
 		goingToWrongWay = false;
 		lastPosition = myTransform.position;
 		if (LevelManager.Instance != null && !LevelManager.Instance.orderedTrackList.Contains(this))
@@ -285,14 +285,15 @@ public class TrackingCarInfo : MonoBehaviour
 	/// </summary>
 	public void RoundTriggered()
 	{
+		bool fullLap = stepsSinceLine >= waypointCount / 2;
+		stepsSinceLine = 0;
 		if (!isPlayer)
 		{
-			laps++;
+			if (fullLap)
+				laps++;
 			return;
 		}
 
-		bool fullLap = stepsSinceLine >= waypointCount / 2;
-		stepsSinceLine = 0;
 		if (!fullLap || LevelManager.Instance == null || LevelManager.Instance.levelState != LevelState.Started ||
 			LevelManager.Instance.isBonusStage || raceFinishedForPlayer)
 			return;
@@ -357,10 +358,9 @@ public class TrackingCarInfo : MonoBehaviour
 	// ############################################ POSITION ###########################################
 
 	/// <summary>
-	/// Orders the cars of LevelManager.orderedTrackList from first to last. Each car is placed by
-	/// how far ahead of the player it is along the circuit (up to half the circuit ahead or
-	/// behind), to the fraction of the way to its next waypoint. Cars not yet on the circuit go
-	/// last.
+	/// Orders the cars of LevelManager.orderedTrackList from first to last, as
+	/// VehicleAIControl.isPlayerInFront does: by laps, then by waypoint, to the fraction of the way
+	/// to the next waypoint. Cars not yet on the circuit go last.
 	/// </summary>
 	void UpdatePositions()
 	{
@@ -370,23 +370,10 @@ public class TrackingCarInfo : MonoBehaviour
 			cars.Add(this);
 
 		foreach (TrackingCarInfo car in cars)
-			car.rankKey = car.currentWaypointInd < 0 ? float.MinValue : car.ProgressFrom(this);
+			car.rankKey = car.currentWaypointInd < 0 ? float.MinValue : car.laps * waypointCount + car.currentWaypointInd + car.SegmentProgress();
 
 		cars.Sort((a, b) => b.rankKey.CompareTo(a.rankKey));
 		currentPosition = cars.IndexOf(this) + 1;
-	}
-
-	float ProgressFrom(TrackingCarInfo reference)
-	{
-		if (reference == this)
-			return 0f;
-		int n = waypointCount;
-		if (n == 0)
-			return 0f;
-		int diff = ((currentWaypointInd - Mathf.Max(reference.currentWaypointInd, 0)) % n + n) % n;
-		if (diff > n / 2)
-			diff -= n;
-		return diff + SegmentProgress() - reference.SegmentProgress();
 	}
 
 	float SegmentProgress()

@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics types: Rigidbody, Collider (Box, Mesh, Wheel), Collision, WheelHit, WheelFrictionCurve,
 // RaycastHit, Physics, PhysicMaterial, QueryTriggerInteraction (engine not available here). There is no physics
-// simulation: the types keep their values; forces change the velocity once and nothing moves by itself.
+// simulation: the types keep their values; forces change the velocity once and nothing moves by itself. The sphere
+// query answers from the colliders' positions.
 
 namespace UnityEngine
 {
@@ -141,9 +142,18 @@ namespace UnityEngine
 		}
 
 		// No colliders exist for a query to find: nothing is written to results and the count is 0.
+		// The active, enabled colliders on a layer of the mask whose position lies within the radius (shapes are not
+		// modelled), written into results up to its length; returns how many were written.
 		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
 		{
-			return 0;
+			int count = 0;
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				if (count < results.Length && collider.enabled && (layerMask & (1 << collider.gameObject.layer)) != 0 &&
+					(collider.transform.position - position).sqrMagnitude <= radius * radius)
+					results[count++] = collider;
+			}
+			return count;
 		}
 
 		// Back to the start state (on Engine.Reset, through EngineRestState).
