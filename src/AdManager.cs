@@ -78,13 +78,34 @@ public class AdManager : MonoBehaviour
 	/// </summary>
 	public void ShowInterstitial(Action onFinished)
 	{
-		if (!interstitialReady)
+		Show(interstitialPlacementId, interstitialReady, result =>
 		{
-			Custom.DebugLog("AD MANAGER: no interstitial ready");
 			if (onFinished != null)
 			{
 				onFinished();
 			}
+		});
+	}
+
+	/// <summary>
+	/// Shows the rewarded video and reports whether it was watched to the end: a skipped or failed
+	/// video, or none ready, reports false.
+	/// </summary>
+	public void ShowRewardedVideo(Action<bool> onFinished)
+	{
+		Show(rewardedPlacementId, willShowRewardedVideo, result => onFinished(result == ShowResult.Finished));
+	}
+
+	/// <summary>
+	/// Shows the placement's ad and reports its result when it closes; without a ready ad the
+	/// result is Failed at once.
+	/// </summary>
+	private void Show(string placementId, bool ready, Action<ShowResult> onClosed)
+	{
+		if (!ready)
+		{
+			Custom.DebugLog("AD MANAGER: no ad ready for " + placementId);
+			onClosed(ShowResult.Failed);
 			return;
 		}
 
@@ -98,13 +119,10 @@ public class AdManager : MonoBehaviour
 		options.resultCallback = (ShowResult result) =>
 		{
 			showing = false;
-			Custom.DebugLog("AD MANAGER: interstitial closed: " + result);
-			if (onFinished != null)
-			{
-				onFinished();
-			}
+			Custom.DebugLog("AD MANAGER: " + placementId + " closed: " + result);
+			onClosed(result);
 		};
-		Advertisement.Show(interstitialPlacementId, options);
+		Advertisement.Show(placementId, options);
 	}
 
 	/// <summary>

@@ -11,6 +11,6 @@ public class GarageSelectActionButton : MonoBehaviour
     void OnEnable()
     {
         unlockButton.SetActive(!GarageBase.Instance.isOwned);
-        selectAndGoButton.SetActive(GarageBase.Instance.isOwned);
+        selectAndGoButton.SetActive(GarageBase.Instance.canSelectAndGo);
     }
 }

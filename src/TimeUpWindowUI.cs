@@ -2,7 +2,8 @@ using UnityEngine;
 #pragma warning disable 618
 
 /// <summary>
-/// The revive offer on LevelUIs' time-up panel. It offers the paid revive (SwitchContinueToPayable
+/// The revive offer on LevelUIs' time-up panel. A ready rewarded video comes first: watched to the
+/// end, it continues the round. Otherwise it offers the paid revive (SwitchContinueToPayable
 /// either turns it to purchase mode, or ends the game when the player cannot pay): the price is
 /// the seconds granted times the price of a second, and paying continues the round.
 /// </summary>
@@ -17,7 +18,16 @@ public class TimeUpWindowUI : MonoBehaviour
 	{
 		if (purchaseOffer != null)
 			purchaseOffer.SetActive(false);
-		LevelManager.Instance.SwitchContinueToPayable();
+		if (AdManager.Instance.willShowRewardedVideo)
+			AdManager.Instance.ShowRewardedVideo(watched =>
+			{
+				if (watched)
+					LevelManager.Instance.ContinueGame();
+				else
+					LevelManager.Instance.SwitchContinueToPayable();
+			});
+		else
+			LevelManager.Instance.SwitchContinueToPayable();
 	}
 
 	public void ChangeToPurchaseMode()
