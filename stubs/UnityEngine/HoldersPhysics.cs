@@ -141,7 +141,6 @@ namespace UnityEngine
 		{
 		}
 
-		// No colliders exist for a query to find: nothing is written to results and the count is 0.
 		// The active, enabled colliders on a layer of the mask whose position lies within the radius (shapes are not
 		// modelled), written into results up to its length; returns how many were written.
 		public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask, QueryTriggerInteraction queryTriggerInteraction)
