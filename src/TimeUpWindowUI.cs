@@ -18,16 +18,14 @@ public class TimeUpWindowUI : MonoBehaviour
 	{
 		if (purchaseOffer != null)
 			purchaseOffer.SetActive(false);
-		if (AdManager.Instance.willShowRewardedVideo)
-			AdManager.Instance.ShowRewardedVideo(watched =>
-			{
-				if (watched)
-					LevelManager.Instance.ContinueGame();
-				else
-					LevelManager.Instance.SwitchContinueToPayable();
-			});
-		else
-			LevelManager.Instance.SwitchContinueToPayable();
+		// With no video ready, ShowRewardedVideo reports false at once.
+		AdManager.Instance.ShowRewardedVideo(watched =>
+		{
+			if (watched)
+				LevelManager.Instance.ContinueGame();
+			else
+				LevelManager.Instance.SwitchContinueToPayable();
+		});
 	}
 
 	public void ChangeToPurchaseMode()
