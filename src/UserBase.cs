@@ -646,6 +646,7 @@ public class UserBase : GameBase {
 		challengerGames = new Dictionary<string, ChallengerGame> ();
 		challengedGames = new List<ChallengedGame> ();
 		challengeResults = new List<ChallengeResult> ();
+		profilePhoto = null;
 
 		// Re-running awake reloads every section and recreates default options, because "Ayarlar"
 		// was deleted.
@@ -1103,7 +1104,7 @@ public class UserBase : GameBase {
 					TopMsgUI.Instance.Message (TopMsgType.Error, "login_error_title", "login_error_msg", accountName);
 				}
 				yield break;
-			} else if (!string.IsNullOrEmpty (profile.gs_id) || profile.gs_id.Equals (_serviceProfile.playerId)) {
+			} else if (string.IsNullOrEmpty (profile.gs_id) || profile.gs_id.Equals (_serviceProfile.playerId)) {
 				if (string.IsNullOrEmpty (profile.gs_name)) {
 					// The stored name is kept over the service's name once set; the service
 					// display name is used first and the username only if that is null.
@@ -1910,14 +1911,14 @@ public class UserBase : GameBase {
 		wwwForm.AddField ("token", form.GetToken (serverSignature));
 		UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequest.Post ("https://driveline-api.example/Challenge/challenged_game_result.php", wwwForm);
 		yield return request.Send ();
-		ChallengeResult cr = FindChallengeResult (m_challengeResult.server_id);
-		cr.sent = true;
-		m_challengeResult.sent = true;
-		SaveLocalChallengeResults ();
 		if (CheckWWError (request, Custom.DebugType.SendCallengedResult, true, true)) {
 			StopCoroutine (SendChallengedResult (m_challengeResult));
 			yield break;
 		}
+		ChallengeResult cr = FindChallengeResult (m_challengeResult.server_id);
+		cr.sent = true;
+		m_challengeResult.sent = true;
+		SaveLocalChallengeResults ();
 		ServerResponse serverResponse = GetServerResponseObj (request.downloadHandler.text);
 		if (serverResponse == null || serverResponse.data == null || serverResponse.data.Count == 0) {
 			Custom.DebugLog ("Sunucudan bos cevap geldi", Custom.DebugType.SendCallengedResult);
@@ -1947,6 +1948,9 @@ public class UserBase : GameBase {
 			challengedIds.Remove (clientId);
 		}
 		if (challengedIds.Count == 0) {
+			if (Delegates.OnSomethingLoading != null) {
+				Delegates.OnSomethingLoading (false, string.Empty, string.Empty, 1f, true, 5f);
+			}
 			if (TopMsgUI.Instance != null) {
 				TopMsgUI.Instance.Message (TopMsgType.Error, "select_challenged_friends_title", "select_challenged_friends_msg");
 			} 
