@@ -93,8 +93,8 @@ public class GameManager : UserBase
 		// delegates are invoked without a null check, so each must have at least one subscriber
 		// here.
 		Delegates.OnSoundtrackStateChanged(options.music);
-		Delegates.OnUISoundStateChanged(options.uiSound);
 		Delegates.OnVolumeChanged(options.volume);
+		Delegates.OnUISoundStateChanged(options.uiSound);
 
 		Delegates.OnGamePaused += OnGamePaused;
 	}
@@ -970,12 +970,10 @@ public class GameManager : UserBase
 			}
 		}
 		
-		// Never returns null: an unowned id falls back to the first car in the inventory. Because
-		// of that, callers' null checks never trigger, and an unknown id changes the first car
-		// instead.
+		// An unowned id returns null, so callers change no car.
 		Custom.LogError( "Player şu arabaya sahip değil: " + _vehicleId );
 		
-		return vehicleInventory.vehicles[0];
+		return null;
 	}
 	
 	public bool UpgradeVehicle(string _vehicleId, int _lastUpgradeInd, int _price, PriceType _priceType)
@@ -996,6 +994,8 @@ public class GameManager : UserBase
 			return false;
 
 		UserVehicle userVehicle = GetUserVehicleById(_vehicleId);
+		if(userVehicle == null)
+			return false;
 		userVehicle.lastUpgradeInd = _lastUpgradeInd;
 		// Each upgrade raises the level by exactly one, whichever upgrade index is passed.
 		userVehicle.currentLevel ++;
@@ -1549,10 +1549,9 @@ public class GameManager : UserBase
 	}
 	
 	// ############################################# REFERENCED FUNCTIONS ##########################################
-	public void LoadPhoto(string url, Texture2D photoTexture, int width, int height)
+	public void LoadPhoto(string url, ref Texture2D photoTexture, int width, int height)
 	{
-		// This texture is made inside the method; the caller's reference keeps its old object, so
-		// the loaded image goes only into this texture.
+		// The new texture goes back to the caller, and the loaded image goes into it.
 		photoTexture = new Texture2D(width, height, TextureFormat.DXT1, false);
 		StartCoroutine(LoadImage(url, photoTexture));
 	}
@@ -1566,6 +1565,7 @@ public class GameManager : UserBase
 			yield return www;
 			
 			www.LoadImageIntoTexture(photoTexture);
+			www.Dispose();
 			StopCoroutine(LoadImage(url, photoTexture));
 			yield break;
 		}
