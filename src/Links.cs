@@ -5,7 +5,7 @@ public class Links
     private const string profileFolder = "Profile/";
     private const string marketFolder = "Market/";
     private const string friendFolder = "Friend/";
-    private const string https = "http://driveline.welbetra.com/";
+    private const string https = "https://driveline.welbetra.com/";
     private const string adsFolder = "Ads/";
     private const string fullPath = https + serverGameFolder;
 

@@ -557,7 +557,7 @@ public class Strings
         { "es_MX", "Mexico"},
         { "es_VE", "Venezuela"},
         { "et_EE", "Estonia"},
-        { "eu_ES", "Spanish"},
+        { "eu_ES", "Spain"},
         { "fa_IR", "Iran"},
         { "fb_LT", "Lithuania"},
         { "ff_NG", "Nigeria"},
