@@ -176,6 +176,10 @@ public class CachedComponents : MonoBehaviour
 
 	private void ActivateTrafficCones(bool activate)
 	{
+		if (this.dubaParent == null)
+		{
+			return;
+		}
 		this.dubaParent.SetActive(activate);
 		if (activate)
 		{

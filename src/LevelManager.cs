@@ -608,7 +608,7 @@ public class LevelManager : MonoBehaviour
 
             CachedComponents.Instance.OnRoundInit();
 
-            StartCoroutine(CustomUpdate());
+            StartCoroutine(customUpdate = CustomUpdate());
         }
         else if (_state.Equals(LevelState.Ready))
         {
@@ -641,7 +641,7 @@ public class LevelManager : MonoBehaviour
 
             CachedComponents.Instance.OnRoundFinished();
 
-            StopCoroutine(CustomUpdate());
+            StopCoroutine(customUpdate);
 
             StartCoroutine(RoundFinished());
 
@@ -650,7 +650,7 @@ public class LevelManager : MonoBehaviour
         {
             AdManager.Instance.RequestInterstitial();
 
-            StopCoroutine(CustomUpdate());
+            StopCoroutine(customUpdate);
 
             // A bonus round ended by the clock skips the slow-motion sequence and shows results
             // immediately.
@@ -1044,6 +1044,9 @@ public class LevelManager : MonoBehaviour
         }
     }
 
+    // The running poller, so that a finished round stops it before the next round starts another.
+    private IEnumerator customUpdate;
+
     /// <summary>
     /// Polls once per frame after a 1s delay. It acts on timeout only once the car is nearly
     /// stopped (speed under 1), so the end-of-round decision happens after it coasts to rest.
@@ -1143,7 +1146,7 @@ public class LevelManager : MonoBehaviour
         LevelUIs.Instance.ShowCounter();
         // A new polling coroutine is started because the previous one exited when the timeout was
         // handled.
-        StartCoroutine(CustomUpdate());
+        StartCoroutine(customUpdate = CustomUpdate());
     }
 
     public void TryAgain()

@@ -227,8 +227,10 @@ public class VehicleCamera : MonoBehaviour {
 
 	public void SetCamMode(CamMode _mode){
 		mode = _mode;
-		// GameManager.Instance is used here without a null check, unlike in DoCameraSettings.
-		GameManager.Instance.options.currentCamInd = (int)mode;
+		// Without a GameManager (DoCameraSettings' fallback) the mode is set but not stored.
+		if (GameManager.Instance != null) {
+			GameManager.Instance.options.currentCamInd = (int)mode;
+		}
 		if (Delegates.OnCameraChanged != null) {
 			Delegates.OnCameraChanged(mode == CamMode.SmoothFollow);
 		}

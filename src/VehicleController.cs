@@ -428,13 +428,13 @@ public class VehicleController : MonoBehaviour
 
     public void Move(float aiSteer, float aiAccel, float aiFootbrake, float aiHandbrake)
     {
-        // AI and replay input are ignored in replay mode. A positive footbrake value is clamped to
-        // 0 below, so only values of 0 or less brake.
+        // AI and replay input are ignored in replay mode. As with the player's input, a negative
+        // footbrake value brakes and a positive one is taken as 0.
         if (playMode.Equals(PlayMode.Playing))
         {
             steer = Mathf.SmoothDamp(steer, aiSteer, ref steerVel, Time.deltaTime * 7);
             accel = aiAccel < 0 ? 0 : aiAccel;
-            footbrake = aiFootbrake > 0 ? aiFootbrake : 0;
+            footbrake = aiFootbrake < 0 ? aiFootbrake : 0;
             handbrake = aiHandbrake;
 
             accel = Mathf.Clamp01(accel);
@@ -451,7 +451,7 @@ public class VehicleController : MonoBehaviour
         var context = m_Transform.InverseTransformPoint(currPos);
         var angle = Mathf.Atan2(context.x, context.z) * Mathf.Rad2Deg;
         var steer = Mathf.Sign(angle) * 0.8f;
-        Move(this.steer, accel, accel, handbrake);
+        Move(steer, accel, accel, handbrake);
     }
     public void HandbrakeControl()
     {
