@@ -89,10 +89,10 @@ public class FinishCam : MonoBehaviour {
 			}
 			
 		}
-		// Field of view narrows by 1.8 per unit of distance. With orgFov 60 at 10 units, the
-		// target is 42.
+		// Field of view narrows by 1.8 per unit of distance, down to minFov. With orgFov 60 at 10
+		// units, the target is 42.
 		if(zoom)
-			cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, orgFov - distanceToPlayer*1.8f, Time.deltaTime*fovDamp);
+			cam.fieldOfView = Mathf.Lerp(cam.fieldOfView, Mathf.Max(orgFov - distanceToPlayer*1.8f, minFov), Time.deltaTime*fovDamp);
 		
 		if(follow){
 			pos = m_transform.position;

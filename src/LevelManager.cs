@@ -1238,8 +1238,8 @@ public class LevelManager : MonoBehaviour
             if (nextCheckpointWaypointInd < playerInfo.currentWaypointInd)
             {
                 // Wrap-around count on a loop track. For example, with 20 waypoints, current 18
-                // and next checkpoint 3, this gives (20-1-18)+3 = 4.
-                waypointWillPass = (CachedComponents.Instance.waypoints.Length - 1 - playerInfo.currentWaypointInd) + nextCheckpointWaypointInd;
+                // and next checkpoint 3, this gives (20-18)+3 = 5: 19, 0, 1, 2 and 3.
+                waypointWillPass = (CachedComponents.Instance.waypoints.Length - playerInfo.currentWaypointInd) + nextCheckpointWaypointInd;
             }
             else
             {

@@ -148,10 +148,7 @@ public class VehicleAIControl : MonoBehaviour
 		}
 	}
 
-    private float m_RandomPerlin            // A random value for the car to base its wander on (so that AI cars don't all wander in the same pattern)
-    {
-        get { return Random.value*100; }
-    }
+    private float m_RandomPerlin;            // A random value for the car to base its wander on (so that AI cars don't all wander in the same pattern)
 
     private Transform m_PlayerTransform;
     private TrackingCarInfo m_PlayerTrackingInfo;
@@ -227,6 +224,7 @@ public class VehicleAIControl : MonoBehaviour
         trackingInfo = GetComponent<TrackingCarInfo>();
         waypointProgressTracker = GetComponent<WaypointProgressTracker>();
         m_Rigidbody = GetComponent<Rigidbody>();
+        m_RandomPerlin = Random.value*100;
                         
         Transform shadowBone = Custom.SearchHierarchyForBone(myTransform, shadowStr, false);
 

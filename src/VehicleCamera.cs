@@ -395,8 +395,7 @@ public class VehicleCamera : MonoBehaviour {
 					} else {
 						cam.fieldOfView = Mathf.SmoothDamp (cam.fieldOfView, orgFOV, ref fVel, Time.deltaTime * zoomSpeed);
 					}
-				}
-				if (facing < 0) {
+				} else if (facing < 0) {
 					distFactor = Mathf.SmoothDamp (distFactor, -1, ref sVel, Time.deltaTime * 13);
 					cam.fieldOfView = Mathf.SmoothDamp (cam.fieldOfView, orgFOV, ref fVel, Time.deltaTime * zoomSpeed);
 				} else {

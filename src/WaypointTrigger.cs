@@ -50,16 +50,16 @@ public class WaypointTrigger : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The tracker is the last car that entered, so the wrong-way hint clears only when that car is
-	/// the player.
+	/// The wrong-way hint clears when the car leaving is the player.
 	/// </summary>
-	void OnTriggerExit()
+	void OnTriggerExit(Collider col)
 	{
 		if (!isActive)
 		{
 			return;
 		}
-		if ((tracker != null) && (tracker.isPlayer))
+		TrackingCarInfo leaving = col.gameObject.GetComponentInParent<TrackingCarInfo>();
+		if ((leaving != null) && (leaving.isPlayer))
 		{
 			LevelUIs.Instance.WrongWay(false);
 		}
