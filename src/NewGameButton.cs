@@ -25,7 +25,7 @@ public class NewGameButton : MonoBehaviour
 
         StoreManager.Instance.RemoveNewGameAd(ad);
         Application.OpenURL(Custom.UrlDecode(ad.oyunUrl));
-        StartCoroutine(GivePrize());
+        StoreManager.Instance.StartCoroutine(GivePrize());
     }
 
     IEnumerator GivePrize()
@@ -35,9 +35,9 @@ public class NewGameButton : MonoBehaviour
             yield break;
         }
 
+        prized = true;
         yield return Yielders.Get(2f);
 
-        prized = true;
         GameManager.Instance.UpdateMoney(ad.oyunPara, PriceType.Money, Operation.Add);
     }
 }

@@ -54,7 +54,7 @@ namespace Driveline
 
             // The product is removed before the reward is paid, so it is not offered again.
             StoreManager.Instance.RemoveFreeProduct(bedava);
-            StartCoroutine(GivePrize());
+            StoreManager.Instance.StartCoroutine(GivePrize());
         }
 
         /// <summary>
@@ -67,9 +67,9 @@ namespace Driveline
                 yield break;
             }
 
+            prized = true;
             yield return Yielders.Get(1f);
 
-            prized = true;
             GameManager.Instance.UpdateMoney(bedava.oyunPara, PriceType.Money, Operation.Add);
 
             if (storeUI)

@@ -38,6 +38,11 @@ namespace Driveline
             productId = urun.urunId;
         }
 
+        void OnDisable()
+        {
+            storeUI.RemoveButton(GetComponent<UIButton>());
+        }
+
 		void OnClick()
 		{
             // Hides any top message before the purchase flow starts.

@@ -121,6 +121,8 @@ namespace Driveline
 		{
 			Delegates.OnPurchaseFinished -= OnPurchaseFinished;
 			Delegates.OnStoreRefreshed -= OnStoreRefreshed;
+			// OnEnable asks again and schedules a new timeout while products are still missing.
+			CancelInvoke("CheckExists");
 
 			if (Delegates.OnSomethingLoading != null) Delegates.OnSomethingLoading(false, string.Empty, string.Empty, 1f, true, 5f);
 		}
@@ -153,6 +155,11 @@ namespace Driveline
 		public void AddButton(UIButton button)
 		{
 			buttons.Add(button);
+		}
+
+		public void RemoveButton(UIButton button)
+		{
+			buttons.Remove(button);
 		}
 
 		private void SetInteractible(bool isInteractible)

@@ -21,7 +21,7 @@ namespace DrivelineCareer
         private void OnEnable()
         {
             storeUI = GetComponentInParent<StoreUIManager>();
-            // Each enable adds the button again, so the manager's list can hold duplicates.
+            // Added on each enable and removed in OnDisable, so the manager lists each shown button once.
             storeUI.AddButton(GetComponent<UIButton>() );
             CreatedListNode createdNode = GetComponentInParent<CreatedListNode>();
             MarketUrun u = createdNode.GetObject() as MarketUrun;
@@ -46,6 +46,11 @@ namespace DrivelineCareer
             bundle.SetActive(u.enumTip == UrunTipi.Bundle);
             money.SetActive(u.enumTip == UrunTipi.Money);
             gold.SetActive(u.enumTip == UrunTipi.Gold);
+        }
+
+        private void OnDisable()
+        {
+            storeUI.RemoveButton(GetComponent<UIButton>());
         }
 
         private void OnClick()

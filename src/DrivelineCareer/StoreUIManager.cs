@@ -80,6 +80,8 @@ namespace DrivelineCareer
 		{
 			Delegates.OnPurchaseFinished -= OnPurchaseFinished;
 			Delegates.OnStoreRefreshed -= OnStoreRefreshed;
+			// OnEnable asks again and schedules a new timeout while products are still missing.
+			CancelInvoke("CheckExists");
 
 			if (Delegates.OnSomethingLoading != null) Delegates.OnSomethingLoading(false, string.Empty, string.Empty, 1f, true, 5f);
 		}
@@ -106,6 +108,11 @@ namespace DrivelineCareer
 		public void AddButton(UIButton button)
 		{
 			buttons.Add(button);
+		}
+
+		public void RemoveButton(UIButton button)
+		{
+			buttons.Remove(button);
 		}
 
 		private void SetInteractible(bool isInteractible)
