@@ -58,6 +58,7 @@ public class ChallengeFriendNode : MonoBehaviour
         GameManager.Instance.SetVehicleIcon(friend.currentVehicleId, vehicleSprite);
 
         gsSprite.SetActive(friend.source.Equals(SocialMediaName.GameServices.ToString()));
+        fbSprite.SetActive(friend.source.Equals(SocialMediaName.Facebook.ToString()));
 
         // The score shown is the friend's best on the current track, for the main mission type.
         score.text = Custom.ToScoreFormat(GameManager.Instance.MainMission().missionType, GameManager.Instance.GetFriendHiScoreForTrack(GameManager.Instance.levelTrackName,GameManager.Instance.MainMission().missionType, friend.clientId), false);

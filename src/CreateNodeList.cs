@@ -103,7 +103,10 @@ public class CreateNodeList : MonoBehaviour
     {
         // refresh == true keeps existing nodes; it rebuilds only when none exist yet.
         if (!refresh)
+        {
             Custom.ClearNodes(grid.transform);
+            createdNodes = new List<CreatedListNode>();
+        }
         else if (createdNodes.Count > 0)
         {
             Refresh();

@@ -53,7 +53,7 @@ public class GarageBase : MonoBehaviour
 
     /// <summary>
     /// Garage objects are created once and only hidden on later enables. A missing prefab logs an
-    /// error and stops creation, and vehiclesCreated then stays false.
+    /// error and that car is left without a garage object.
     /// </summary>
     void CreateVehicles()
     {
@@ -80,7 +80,7 @@ public class GarageBase : MonoBehaviour
                 if (allVehicles[i].garagePrefab == null)
                 {
                     Custom.LogError(allVehicles[i].firstName + " " + allVehicles[i].lastName + " garaj prefabı yok");
-                    return;
+                    continue;
                 }
 
                 GameObject vehObj = Custom.CreateObject(allVehicles[i].garagePrefab, vehiclesContainer);

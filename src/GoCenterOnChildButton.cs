@@ -29,12 +29,14 @@ public class GoCenterOnChildButton : MonoBehaviour
 
     private void OnEnable()
     {
-		center.onCenter += OnCenter;
+		if (center != null)
+			center.onCenter += OnCenter;
     }
 
 	private void OnDisable()
 	{
-		center.onCenter -= OnCenter;
+		if (center != null)
+			center.onCenter -= OnCenter;
 	}
 
 	private void OnCenter(GameObject go)

@@ -66,7 +66,7 @@ public class InGameButton : MonoBehaviour
                 {
                     otherTree.Open(true);
                 }
-                else
+                else if (panel)
                 {
                     if (fadeOpen)
                     {
@@ -117,7 +117,7 @@ public class InGameButton : MonoBehaviour
                 {
                     otherTree.Open(true);
                 }
-                else
+                else if (panel)
                 {
                     panel.SetActive(true);
                 }
@@ -128,7 +128,7 @@ public class InGameButton : MonoBehaviour
                 {
                     otherTree.Open(false);
                 }
-                else
+                else if (panel)
                 {
                     if (fadeOpen)
                     {

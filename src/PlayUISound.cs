@@ -44,11 +44,8 @@ public class PlayUISound : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// These play without checking canPlay.
-    /// </summary>
-    void OnEnable() { if (trigger == UIPlaySound.Trigger.OnEnable) NGUITools.PlaySound(audioClip, volume, pitch); }
-    void OnDisable() { if (trigger == UIPlaySound.Trigger.OnDisable) NGUITools.PlaySound(audioClip, volume, pitch); }
+    void OnEnable() { if (canPlay && trigger == UIPlaySound.Trigger.OnEnable) NGUITools.PlaySound(audioClip, volume, pitch); }
+    void OnDisable() { if (canPlay && trigger == UIPlaySound.Trigger.OnDisable) NGUITools.PlaySound(audioClip, volume, pitch); }
     bool mIsOver = false;
 
     void OnHover(bool isOver)

@@ -72,13 +72,15 @@ public class ReceivedChallengeNode : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Deleted in GameManager before the row is destroyed; the parent list is repositioned so the
-	/// gap closes.
+	/// Deleted in GameManager before the whole list node is taken out of the grid and destroyed; the
+	/// parent list is repositioned so the gap closes.
 	/// </summary>
 	public void DeleteItem() {
 		GameManager.Instance.DeleteChallengedGame(myChallenge);
-		Destroy(gameObject);
-		GetComponentInParent<CreatedListNode>().GetParent().Reposition();
+		CreatedListNode listNode = GetComponentInParent<CreatedListNode>();
+		listNode.transform.parent = null;
+		Destroy(listNode.gameObject);
+		listNode.GetParent().Reposition();
 	}
 
 	public void AcceptChallenge() {

@@ -9,6 +9,7 @@ public class ShowGameServicesButton : MenuButton
     {
         if(!GameManager.Instance.PrepareGameServices())
         {
+            Delegates.OnGameServicesReady -= OnGameServicesReady;
             Delegates.OnGameServicesReady += OnGameServicesReady;
         }
         else

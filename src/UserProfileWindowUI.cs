@@ -44,7 +44,7 @@ public class UserProfileWindowUI : MonoBehaviour
 	void OnDisable()
 	{
         Delegates.OnLoggedIn -= OnLoggedIn;
-		EventDelegate.Remove(username.onChange, OnUsernameSubmit);
+		EventDelegate.Remove(username.onSubmit, OnUsernameSubmit);
 		EventDelegate.Remove(age.onSubmit, OnAgeSubmit);
 	}
 
