@@ -197,9 +197,9 @@ public class AudioController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The crowd claps from CrowdClamping(true) (round end) until CrowdClamping(false).
+	/// The crowd claps from CrowdClapping(true) (round end) until CrowdClapping(false).
 	/// </summary>
-	public void CrowdClamping(bool on)
+	public void CrowdClapping(bool on)
 	{
 		SetLoop(crowdSource, crowdClappingLoop, on);
 	}

@@ -107,7 +107,7 @@ public static class Custom
 	/// <summary>
 	/// A percentage with the sign in front, as the store shows discounts: 5 gives "%5".
 	/// </summary>
-	public static string ToPrecent(this int _value)
+	public static string ToPercent(this int _value)
 	{
 		return "%" + _value.ToString(invariant);
 	}

@@ -15,12 +15,12 @@ public class FakeLoading : MonoBehaviour
     {
         oran = 0;
         label = GetComponent<UILabel>();
-		label.text = oran.ToPrecent();
+		label.text = oran.ToPercent();
         while (oran < 5)
         {
             yield return new WaitForSeconds(Random.Range(0.2f, 0.5f));
             oran++;
-			label.text = oran.ToPrecent();
+			label.text = oran.ToPercent();
         }
 
         StartCoroutine(AsynchronousLoad(1));
@@ -48,7 +48,7 @@ public class FakeLoading : MonoBehaviour
             {
                 oran = 99;
             }
-			label.text = oran.ToPrecent();
+			label.text = oran.ToPercent();
             yield return null;
         }
     }

@@ -354,7 +354,7 @@ public class GameManager : UserBase
 		LoadGame(1,false);
 	}
 		
-	public void StartGameShedule(float waitTime = 3.0f)
+	public void StartGameSchedule(float waitTime = 3.0f)
 	{
 		StartCoroutine(StartGameCo(waitTime));
 	}
@@ -746,10 +746,10 @@ public class GameManager : UserBase
 		// Skips the division when nothing is done; a season list with no events at all would
 		// otherwise divide by zero.
 		if(eventComplete==0)
-			return Custom.ToPrecent(eventComplete);
+			return Custom.ToPercent(eventComplete);
 		
 		// Rounds up, e.g. 1 of 30 events is 3.33%, shown as 4%.
-		return Custom.ToPrecent(Mathf.CeilToInt((float)eventComplete/(float)eventTotal*100));
+		return Custom.ToPercent(Mathf.CeilToInt((float)eventComplete/(float)eventTotal*100));
 	}
 	
 	public void UpdateUserCareerEvents(List<int> completedMissions)

@@ -600,7 +600,7 @@ public class LevelManager : MonoBehaviour
             // finished so far.
             isBonusStage = shouldStartBonusStage;
 
-            AudioController.Instance.CrowdClamping(false);
+            AudioController.Instance.CrowdClapping(false);
 
             AudioController.Instance.DecreaseLevelSoundtrackVolume(false);
 
@@ -612,7 +612,7 @@ public class LevelManager : MonoBehaviour
         }
         else if (_state.Equals(LevelState.Ready))
         {
-            AudioController.Instance.CrowdClamping(false);
+            AudioController.Instance.CrowdClapping(false);
             CachedComponents.Instance.OnRoundReady(levelState == LevelState.Timeout);
 
         }
@@ -637,7 +637,7 @@ public class LevelManager : MonoBehaviour
             AdManager.Instance.RequestInterstitial();
             AudioController.Instance.RoundFinished(true);
             AudioController.Instance.DecreaseLevelSoundtrackVolume(true);
-            AudioController.Instance.CrowdClamping(true);
+            AudioController.Instance.CrowdClapping(true);
 
             CachedComponents.Instance.OnRoundFinished();
 
@@ -658,7 +658,7 @@ public class LevelManager : MonoBehaviour
             {
                 AudioController.Instance.RoundFinished(true);
                 AudioController.Instance.DecreaseLevelSoundtrackVolume(true);
-                AudioController.Instance.CrowdClamping(true);
+                AudioController.Instance.CrowdClapping(true);
                 CachedComponents.Instance.OnBonusRoundFinished();
                 StartCoroutine(BonusRoundFinished());
             }

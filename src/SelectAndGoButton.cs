@@ -12,7 +12,7 @@ public class SelectAndGoButton : MenuButton {
 			GameManager.Instance.SelectVehicle( GarageBase.Instance.currentVehicle.vehicleId );
 			SpinGarage.Instance.OnLevelLoading();
 			GarageUIManager.Instance.OnLevelLoading();
-			GameManager.Instance.StartGameShedule( 5f );
+			GameManager.Instance.StartGameSchedule( 5f );
 		} else{
 			if( windowUI != null ){
 				GameManager.Instance.SelectVehicle( GarageBase.Instance.currentVehicle.vehicleId );

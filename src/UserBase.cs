@@ -692,7 +692,7 @@ public class UserBase : GameBase {
 		ES2.Save (Json.encode (profile), "Profil");
 	}
 
-	public void SaveLocalProilePhoto () {
+	public void SaveLocalProfilePhoto () {
 		if (profilePhoto != null) {
 			ES2.SaveImage (profilePhoto, "ProfilResmi.png");
 		}
@@ -1186,7 +1186,7 @@ public class UserBase : GameBase {
 			// replaced here.
 			if ((profilePhoto == null) && (social.profilePhotoTemp (_media) != null)) {
 				profilePhoto = social.profilePhotoTemp (_media);
-				SaveLocalProilePhoto ();
+				SaveLocalProfilePhoto ();
 			}
 			if (Delegates.OnLoggedIn != null) {
 				Delegates.OnLoggedIn (true);
