@@ -261,9 +261,9 @@ public class Android_GameServices : GSObject
 		isTryLoadingMail = false;
 	}
 
-	public override void ShowCustomMsg(string title, string message, float duraction)
+	public override void ShowCustomMsg(string title, string message, float duration)
 	{
-		Custom.DebugLog("GAME SERVICES MSG: " + title + ": " + message + " (" + duraction + " s)", Custom.DebugType.GameServices);
+		Custom.DebugLog("GAME SERVICES MSG: " + title + ": " + message + " (" + duration + " s)", Custom.DebugType.GameServices);
 	}
 
 	public override void ShowLeaderboardUI(string leaderboardId)

@@ -152,7 +152,7 @@ public class Strings
         //Share Code
         share_mail_title = "share_mail_title",
         share_code_text = "share_code_text",
-        server_bussy_msg = "server_bussy_msg",
+        server_busy_msg = "server_bussy_msg",
         sync_completed_msg = "sync_completed_msg",
 
         perfect_text = "PERFECT",

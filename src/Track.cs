@@ -34,12 +34,12 @@ public class Leaderboard
     /// Store ids default to empty strings when they are not given. gsId and leaderboardId are left
     /// unset here.
     /// </summary>
-    public Leaderboard(string _mode, ScoreType _scoreType, string _sceneName, string _andorid_id = "", string _ios_id = "")
+    public Leaderboard(string _mode, ScoreType _scoreType, string _sceneName, string _android_id = "", string _ios_id = "")
 	{
         mode        = _mode;
         scoreType		= _scoreType;
 		sceneName   = _sceneName;
-        androidId     = _andorid_id;
+        androidId     = _android_id;
         iosId = _ios_id;
 	}
 }
