@@ -194,10 +194,10 @@ public class GameManager : UserBase
 	
 	public Leaderboard GetLeaderboardById(string _leaderboardId)
 	{
-		foreach(Leaderboard var in leaderboards)
+		foreach(Leaderboard leaderboard in leaderboards)
 		{
-			if(var.leaderboardId.Equals(_leaderboardId))
-				return var;
+			if(leaderboard.leaderboardId.Equals(_leaderboardId))
+				return leaderboard;
 		}
 		return null;
 	}

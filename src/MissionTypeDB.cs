@@ -44,12 +44,12 @@ public class MissionTypeDB : ScriptableObject
 	/// </summary>
 	private void RemoveNullObjects()
 	{
-		List<MissionTypeObj> tracksTemp = new List<MissionTypeObj>(); 
-		foreach (MissionTypeObj mod in allMissionTypes.missionTypes) {
-			if (mod)
-				tracksTemp.Add (mod);
+		List<MissionTypeObj> missionTypesTemp = new List<MissionTypeObj>(); 
+		foreach (MissionTypeObj mType in allMissionTypes.missionTypes) {
+			if (mType)
+				missionTypesTemp.Add (mType);
 		}
-		allMissionTypes.missionTypes = new List<MissionTypeObj>(tracksTemp);
+		allMissionTypes.missionTypes = new List<MissionTypeObj>(missionTypesTemp);
 		SaveAsset ();
 	}
 

@@ -37,12 +37,12 @@ public class ModeDB : ScriptableObject
 	/// </summary>
 	private void RemoveNullObjects()
 	{
-		List<ModeObj> tracksTemp = new List<ModeObj>(); 
+		List<ModeObj> modesTemp = new List<ModeObj>(); 
 		foreach (ModeObj mod in allModes.modes) {
 			if (mod)
-				tracksTemp.Add (mod);
+				modesTemp.Add (mod);
 		}
-		allModes.modes = new List<ModeObj>(tracksTemp);
+		allModes.modes = new List<ModeObj>(modesTemp);
 		SaveAsset ();
 	}
 

@@ -212,7 +212,7 @@ public class Strings
         if (!missionDescriptions.ContainsKey(_missionType))
             return null;
 
-        string splitString = missionDescriptions[_missionType];
+        string descriptionKey = missionDescriptions[_missionType];
         // Stays empty when the type has a description but no case below, so the pair still has two
         // elements.
         string second = string.Empty;
@@ -236,7 +236,7 @@ public class Strings
                 second = Custom.Time2String(_score);
             break;
         }
-        return new string[] { splitString, second };
+        return new string[] { descriptionKey, second };
     }
 
 
