@@ -406,7 +406,7 @@ public static class Custom
 	/// </summary>
 	public static long Time2Long(float _seconds)
 	{
-		return (long)Math.Round((double)_seconds * 1000.0, MidpointRounding.AwayFromZero);
+		return (long)Math.Round(_seconds * 1000.0, MidpointRounding.AwayFromZero);
 	}
 
 	/// <summary>

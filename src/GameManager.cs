@@ -749,7 +749,7 @@ public class GameManager : UserBase
 			return Custom.ToPercent(eventComplete);
 		
 		// Rounds up, e.g. 1 of 30 events is 3.33%, shown as 4%.
-		return Custom.ToPercent(Mathf.CeilToInt((float)eventComplete/(float)eventTotal*100));
+		return Custom.ToPercent(Mathf.CeilToInt((float)eventComplete/eventTotal*100));
 	}
 	
 	public void UpdateUserCareerEvents(List<int> completedMissions)
@@ -1413,18 +1413,18 @@ public class GameManager : UserBase
 		// Any other setting keeps the full original size.
 		if(options.resolution == ScreenResolution.HIGH)
 		{
-			width 	= (int)((float)fullWidth*0.7f);
-			height 	= (int)((float)fullHeight*0.7f);
+			width 	= (int)(fullWidth*0.7f);
+			height 	= (int)(fullHeight*0.7f);
 		}
 		else if(options.resolution == ScreenResolution.MID)
 		{
-			width 	= (int)((float)fullWidth*0.5f);
-			height 	= (int)((float)fullHeight*0.5f);
+			width 	= (int)(fullWidth*0.5f);
+			height 	= (int)(fullHeight*0.5f);
 		}
 		else if(options.resolution == ScreenResolution.LOW)
 		{
-			width 	= (int)((float)fullWidth*0.4f);
-			height 	= (int)((float)fullHeight*0.4f);
+			width 	= (int)(fullWidth*0.4f);
+			height 	= (int)(fullHeight*0.4f);
 		}
 		
 		// The last argument keeps the game fullscreen.

@@ -1544,7 +1544,7 @@ public class UserBase : GameBase {
 			return;
 		}
 		// The handle is kept so the coroutine can stop itself on failure.
-		addFriendCoroutine = (IEnumerator)AddFriendServer (friendCode);
+		addFriendCoroutine = AddFriendServer (friendCode);
 		StartCoroutine (addFriendCoroutine);
 	}
 
