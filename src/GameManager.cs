@@ -716,10 +716,8 @@ public class GameManager : UserBase
 			
 			// oynan oynanmadığına bakar
 			CareerEvent prevEvent = currentSeason.careerEvents[prevInd];
-			string _seasonIdCandidate = _seasonId;
-			string _eventIdCandidate = prevEvent.id;
 	
-			if(IsEventPlayed(_seasonIdCandidate, _eventIdCandidate))
+			if(IsEventPlayed(_seasonId, prevEvent.id))
 			{
 				locked.Add(false, string.Empty);
 				return locked;
@@ -794,9 +792,7 @@ public class GameManager : UserBase
 		
 		UserVehicle equipped = GetUserCurrentVehicle();
 		
-		bool status = equipped.currentLevel >= _event.vehicleLevel;
-		
-		return status;
+		return equipped.currentLevel >= _event.vehicleLevel;
 	}
 		
 	public CareerEvent SelectEventById(string _seasonId, string _eventId)
@@ -864,9 +860,7 @@ public class GameManager : UserBase
 			return false;
 		} 
 		
-		bool status = purchased.currentLevel >= _event.vehicleLevel;
-
-		return status;
+		return purchased.currentLevel >= _event.vehicleLevel;
 	}
 	
 	public UserVehicle GetUserCurrentVehicle()
@@ -1208,8 +1202,7 @@ public class GameManager : UserBase
 	
 	public Vehicle GetDefaultVehicle()
 	{
-		Vehicle _defaultVehicle = GetVehicleById( defaultVehicle );
-		return _defaultVehicle;
+		return GetVehicleById( defaultVehicle );
 	}
 
 	// ################################## USER STATIC ##########################################################

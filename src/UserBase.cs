@@ -1712,9 +1712,7 @@ public class UserBase : GameBase {
 			yield break;
 		}
 		
-		SavedReplayObject _repObj = new SavedReplayObject ();
-
-		_repObj = Json.decode<SavedReplayObject> (_replayData);
+		SavedReplayObject _repObj = Json.decode<SavedReplayObject> (_replayData);
 		if (_repObj != null && waitingDownloadChallenge.server_id > 0) {
 			// The challenge is stored, with its replay under "<server_id>_Replay", only if the
 			// game accepts it and starts. The pending challenge is cleared either way once a
@@ -1828,8 +1826,7 @@ public class UserBase : GameBase {
 
 				Dictionary<string, string[]> msgParams = new Dictionary<string, string[]> ();
 				// Every result message names the challenged player, whichever side won.
-				string[] valArray = new string[]{ "[b]" + item.challenged_name + "[/b]" };
-				msgParams.Add (resultMsg, valArray);
+				msgParams.Add (resultMsg, new string[]{ "[b]" + item.challenged_name + "[/b]" });
 
 				// A challenged score of 0 means the opponent left the game, so text is shown
 				// instead of a time.
