@@ -1,4 +1,3 @@
-using TypeReferences;
 using UnityEngine;
 
 /// <summary>
