@@ -68,7 +68,7 @@ public class ModeCore
 		this.title = _clone.title;		
 		this.trackInfos = _clone.trackInfos;
 		this.vehicles = _clone.vehicles;
-		this.modeType = _clone.modeType;;
+		this.modeType = _clone.modeType;
 		this.leaderboardScoreTypes = _clone.leaderboardScoreTypes;
 		this.menuAtlas = _clone.menuAtlas;
 		this.menuSpriteName = _clone.menuSpriteName;  
