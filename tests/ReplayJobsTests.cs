@@ -1,4 +1,4 @@
-// Replays and challenges (issue J): a recorded run through JSON and back, its playback in the replay scene, the
+// Replays and challenges: a recorded run through JSON and back, its playback in the replay scene, the
 // game-over replay button, a challenger run saved with its replay, and a challenged race against the ghost.
 // For other test files, the challenged-race helper (internal static class ChallengeRace): TimeTrial(waitFrames) races
 // a built challenge scene's one lap (Lap) to the game over (EndGame); StoreReceivedChallenge(gm, serverId, friend,
