@@ -385,7 +385,7 @@ public class CachedComponents : MonoBehaviour
 	/// Must be called before round events, since they use the vehicle components set here; the
 	/// player needs a TrackingCarInfo component.
 	/// </summary>
-	public void CacheVehicleComponenets(GameObject player, Vehicle _vehicleBase, bool autoStart = false)
+	public void CacheVehicleComponents(GameObject player, Vehicle _vehicleBase, bool autoStart = false)
 	{
 		this.vehicleBase = _vehicleBase;
 		this.playerTransform = player.transform;

@@ -161,23 +161,23 @@ public class LevelManager : MonoBehaviour
         if (isBonusStage)
             return;
 
-        List<Achievement> listTobeChecked = new List<Achievement>();
+        List<Achievement> listToBeChecked = new List<Achievement>();
 
         if (checkTime == AchievementCheckTime.Runtime)
         {
-            listTobeChecked = runtimeAchievements;
+            listToBeChecked = runtimeAchievements;
         }
         else if (checkTime == AchievementCheckTime.RoundFinish)
         {
-            listTobeChecked = roundFinishedAchievements;
+            listToBeChecked = roundFinishedAchievements;
         }
         else if (checkTime == AchievementCheckTime.GameOver)
         {
-            listTobeChecked = gameOverAchievements;
+            listToBeChecked = gameOverAchievements;
         }
 
 
-        foreach (Achievement achievement in listTobeChecked)
+        foreach (Achievement achievement in listToBeChecked)
         {
             if (achievement.completed)
                 continue;
@@ -481,7 +481,7 @@ public class LevelManager : MonoBehaviour
         }
 
         // Returns above skip caching when a style material is missing.
-        CachedComponents.Instance.CacheVehicleComponenets(player, playerCarData, GameManager.Instance.autoStart);
+        CachedComponents.Instance.CacheVehicleComponents(player, playerCarData, GameManager.Instance.autoStart);
     }
 
     void SpawnGhost()
@@ -1228,7 +1228,7 @@ public class LevelManager : MonoBehaviour
         // stays positive.
         if (maxTimeForWaypoint <= 0)
             maxTimeForWaypoint = 1;
-        float maxTimeForAccelaration = maxAccelTime;
+        float maxTimeForAcceleration = maxAccelTime;
 
         int nextCheckpointWaypointInd = CachedComponents.Instance.GetNextCheckpointWaypointInd();
         int waypointWillPass = 0;
@@ -1262,7 +1262,7 @@ public class LevelManager : MonoBehaviour
         // restarts from a standstill.
         if (levelState == LevelState.Timeout)
         {
-            survivalPointSure += maxTimeForAccelaration;
+            survivalPointSure += maxTimeForAcceleration;
         }
 
         // Floor of 6 seconds. For example, 2 waypoints at 1.5s each plus maxAccelTime 2 gives 5,

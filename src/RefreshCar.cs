@@ -18,7 +18,7 @@ public class RefreshCar : MonoBehaviour
     private Rigidbody m_Rigidbody;
     private GameObject myCollider;
     private Transform myTransform;
-    private WaypointProgressTracker waypointProgresss;
+    private WaypointProgressTracker waypointProgress;
     private TrackingCarInfo trackingCarInfo;
     private VehicleController vehicleController;
     private Vector3 lastPosition;
@@ -35,7 +35,7 @@ public class RefreshCar : MonoBehaviour
         isPlayer = trackingCarInfo.isPlayer;
         if(!isPlayer)
         {
-            waypointProgresss = GetComponent<WaypointProgressTracker>();
+            waypointProgress = GetComponent<WaypointProgressTracker>();
         }
         vehicleController = GetComponent<VehicleController>();
         aiController = GetComponent<VehicleAIControl>();
@@ -175,7 +175,7 @@ public class RefreshCar : MonoBehaviour
         myTransform.rotation = lastPoint.rotation;
 
         m_Rigidbody.angularVelocity = Vector3.zero;
-        waypointProgresss.Refreshed();
+        waypointProgress.Refreshed();
     }
 
     private void ResetAICollision()

@@ -9,13 +9,13 @@ public class TrafficConeCollision : MonoBehaviour
 	private Vector3 orgPos;
 	private Quaternion orgRot;
 	private Rigidbody m_rigid;
-	private BoxCollider mycCollider;
+	private BoxCollider myCollider;
 	private Collider playerCol;
 
 	private void Awake(){
 		m_rigid = GetComponent<Rigidbody>();
 		m_transform = transform;
-		mycCollider = GetComponent<BoxCollider>();
+		myCollider = GetComponent<BoxCollider>();
 		orgPos = m_transform.localPosition;
 		orgRot = m_transform.localRotation;
 	}
@@ -64,7 +64,7 @@ public class TrafficConeCollision : MonoBehaviour
 
 	private void IgnoreCollision(bool ignore, Collider col){
 		playerCol = col;
-		Physics.IgnoreCollision(mycCollider, col, ignore);
+		Physics.IgnoreCollision(myCollider, col, ignore);
 	}
 
 	private void Hide()

@@ -534,7 +534,7 @@ public class VehicleController : MonoBehaviour
     [HideInInspector]
     public Vector3 lowPassValue;
     float LowPassFilterFactor;
-    float AccelerometerUpdateINterval = 1.0f / 60.0f;
+    float AccelerometerUpdateInterval = 1.0f / 60.0f;
     float LowPassKernelWidthInSeconds = 1.0f;
     void FixedUpdate()
     {
@@ -1043,7 +1043,7 @@ public class VehicleController : MonoBehaviour
     {
         // A blend of 1/60, so each sample moves the filtered tilt about 1.7 percent of the way
         // toward the raw reading.
-        LowPassFilterFactor = AccelerometerUpdateINterval / LowPassKernelWidthInSeconds;
+        LowPassFilterFactor = AccelerometerUpdateInterval / LowPassKernelWidthInSeconds;
         Input.gyro.enabled = true;
         lowPassValue = Input.acceleration;
         Input.gyro.enabled = false;
