@@ -2,9 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-using Epoch;
-using Epoch.Extensions;
-
 public static class InputNames
 {
     public static string leftStickY = "Y Axis";

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2Types;
 
 /// <summary>
 /// Scene-wide controller for the in-game panels. Other scripts reach it through Instance, which is
