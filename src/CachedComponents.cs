@@ -112,7 +112,7 @@ public class CachedComponents : MonoBehaviour
 			base.enabled = false;
 			return;
 		}
-		this.mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		this.mainCamera = GameObject.FindGameObjectWithTag(Tags.mainCamera);
 		this.CacheBehaviours();
 		this.CacheSpawnpoints();
 		this.CacheWaypointsAndCheckpoints();
@@ -252,7 +252,7 @@ public class CachedComponents : MonoBehaviour
 		{
 			return;
 		}
-		this.cupObj = GameObject.FindGameObjectWithTag("Cup");
+		this.cupObj = GameObject.FindGameObjectWithTag(Tags.cup);
 		if (this.cupObj != null)
 		{
 			this.cup = this.cupObj.GetComponentInChildren<Cup3D>(true);
@@ -262,12 +262,12 @@ public class CachedComponents : MonoBehaviour
 
 	private void CacheBehaviours()
 	{
-		this.vehicleCameraController = GameObject.FindGameObjectWithTag("MainCamera").GetComponentInParent<VehicleCamera>();
+		this.vehicleCameraController = GameObject.FindGameObjectWithTag(Tags.mainCamera).GetComponentInParent<VehicleCamera>();
 	}
 
 	private void CacheSpawnpoints()
 	{
-		this.spawnpoints = GameObject.FindGameObjectsWithTag("Respawn");
+		this.spawnpoints = GameObject.FindGameObjectsWithTag(Tags.spawnpoint);
 		// One tagged spawnpoint is picked at random for the player and removed from the list, so
 		// the remaining spawnpoints never include the player's.
 		GameObject gameObject = (this.spawnpoints.Length > 0) ? this.spawnpoints[UnityEngine.Random.Range(0, this.spawnpoints.Length)] : null;
@@ -285,7 +285,7 @@ public class CachedComponents : MonoBehaviour
 	private void CacheWaypointsAndCheckpoints()
 	{
 		int num = 0;
-		this.waypointsParent = GameObject.FindGameObjectWithTag("WaypointCircuit");
+		this.waypointsParent = GameObject.FindGameObjectWithTag(Tags.waypointCircuit);
 		if (this.waypointsParent != null)
 		{
 			WaypointTrigger[] componentsInChildren = this.waypointsParent.GetComponentsInChildren<WaypointTrigger>();
@@ -351,7 +351,7 @@ public class CachedComponents : MonoBehaviour
 	{
 		if (!this.assist)
 		{
-			this.assist = GameObject.FindGameObjectWithTag("Assist");
+			this.assist = GameObject.FindGameObjectWithTag(Tags.assist);
 		}
 		if (this.assist)
 		{

@@ -37,7 +37,7 @@ public class FinishCam : MonoBehaviour {
 			cam = camTransform.GetComponent<Camera>();
 			orgFov = cam.fieldOfView;
 		}
-		mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		mainCamera = GameObject.FindGameObjectWithTag(Tags.mainCamera);
 	}
 	
 	private void OnEnable(){

@@ -43,11 +43,11 @@ public class LevelFX : MonoBehaviour
 	{
 		// AI crashes use the metal effect. Unknown tags return null, so callers must check the
 		// result.
-		if(tag.Equals("Metal") || tag.Equals("AI"))
+		if(tag.Equals(Tags.metal) || tag.Equals(Tags.AI))
 			return metalParticlePool;
-		else if(tag.Equals("Wood"))
+		else if(tag.Equals(Tags.wood))
 			return woodParticlePool;
-		else if(tag.Equals("Snow"))
+		else if(tag.Equals(Tags.snow))
 			return snowParticlePool;
 
 		return null;

@@ -397,7 +397,7 @@ public class LevelManager : MonoBehaviour
         // the user's selected car.
         if (GameManager.Instance.currentGameMode.Equals(typeof(Demo)))
         {
-            player = GameObject.FindGameObjectWithTag("Player");
+            player = GameObject.FindGameObjectWithTag(Tags.player);
             if (!player)
             {
                 Debug.Log("player yok");

@@ -22,7 +22,7 @@ public class RadarObj : MonoBehaviour {
 	/// </summary>
 	void Update () {
 		if (target == null) {
-			GameObject _GO = GameObject.FindGameObjectWithTag ("Player");
+			GameObject _GO = GameObject.FindGameObjectWithTag (Tags.player);
 			if(_GO){
 				target = _GO.transform;
 			}

@@ -19,7 +19,7 @@ public class RadarUI : MonoBehaviour
 		// Searches by the Player tag every frame until one is found. Update returns early while
 		// none exists.
 		if (target == null) {
-			GameObject _GO = GameObject.FindGameObjectWithTag ("Player");
+			GameObject _GO = GameObject.FindGameObjectWithTag (Tags.player);
 			if (_GO) {
 				target = _GO.transform;
 			}

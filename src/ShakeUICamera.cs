@@ -30,7 +30,7 @@ public class ShakeUICamera : MonoBehaviour
 	{
 		if (state == LevelState.BeforeRace)
 		{
-			GameObject playerObj = GameObject.FindGameObjectWithTag("Player");
+			GameObject playerObj = GameObject.FindGameObjectWithTag(Tags.player);
 			if (playerObj)
 			{
 				playerTransform = playerObj.transform;

@@ -334,7 +334,7 @@ public class VehicleController : MonoBehaviour
             Platform.Mobile : Platform.PC;
         vehicleVisualsFX = GetComponent<VehicleVisualsFX>();
         vehicleAudioController = GetComponent<VehicleAudioController>();
-        isPlayer = gameObject.tag.Equals("Player");
+        isPlayer = gameObject.tag.Equals(Tags.player);
     }
     #endregion
 

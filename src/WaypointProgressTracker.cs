@@ -73,7 +73,7 @@ public class WaypointProgressTracker : MonoBehaviour
 	{
 		myTransform = transform;
 
-		GameObject wayObj = GameObject.FindGameObjectWithTag("WaypointCircuit");
+		GameObject wayObj = GameObject.FindGameObjectWithTag(Tags.waypointCircuit);
 
 		if (!wayObj)
 		{
