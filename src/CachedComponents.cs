@@ -128,7 +128,7 @@ public class CachedComponents : MonoBehaviour
 			this.cupObj.SetActive(false);
 		}
 		this.vehicleCameraController.DoCameraSettings(this.vehicleBase.cameraSettings);
-		bool flag = false;
+		bool hasIntro = false;
 		// An intro replay is used only when snapshots exist and the player has an IntroReplayer;
 		// the recorder is disabled in that case so the replay is not recorded again.
 		if (this.vehicleBase.introData.snapshots.Count > 0)
@@ -137,7 +137,7 @@ public class CachedComponents : MonoBehaviour
 			if (this.introReplayer != null)
 			{
 				this.introReplayer.PrepareIntro(this.vehicleBase.introData);
-				flag = true;
+				hasIntro = true;
 			}
 			else
 			{
@@ -147,10 +147,10 @@ public class CachedComponents : MonoBehaviour
 		IntroRecorder introRecorder = this.playerTransform.gameObject.GetComponent<IntroRecorder>();
 		if (introRecorder)
 		{
-			introRecorder.enabled = !flag;
+			introRecorder.enabled = !hasIntro;
 		}
-		this.vehicleCameraController.RoundInit(flag);
-		this.vehicleController.StartAuto(flag);
+		this.vehicleCameraController.RoundInit(hasIntro);
+		this.vehicleController.StartAuto(hasIntro);
 		// Assist state is applied after a delay, by method name, so renaming SetAssistState breaks
 		// this call.
 		base.Invoke("SetAssistState", 0.5f);
@@ -182,10 +182,9 @@ public class CachedComponents : MonoBehaviour
 		this.dubaParent.SetActive(activate);
 		if (activate)
 		{
-			TrafficConeCollision[] array = this.dubs;
-			foreach (TrafficConeCollision trafficConeCollision in array)
+			foreach (TrafficConeCollision cone in this.dubs)
 			{
-				trafficConeCollision.gameObject.SetActive(true);
+				cone.gameObject.SetActive(true);
 			}
 		}
 	}
@@ -270,41 +269,41 @@ public class CachedComponents : MonoBehaviour
 		this.spawnpoints = GameObject.FindGameObjectsWithTag(Tags.spawnpoint);
 		// One tagged spawnpoint is picked at random for the player and removed from the list, so
 		// the remaining spawnpoints never include the player's.
-		GameObject gameObject = (this.spawnpoints.Length > 0) ? this.spawnpoints[UnityEngine.Random.Range(0, this.spawnpoints.Length)] : null;
-		if (gameObject == null)
+		GameObject playerSpawn = (this.spawnpoints.Length > 0) ? this.spawnpoints[UnityEngine.Random.Range(0, this.spawnpoints.Length)] : null;
+		if (playerSpawn == null)
 		{
 			Debug.LogError("Spawnpoint yok, kontrol et tag: Spawnpoint");
 			return;
 		}
-		this.playerSpawnpoint = gameObject.transform;
-		List<GameObject> list = this.spawnpoints.ToList<GameObject>();
-		list.Remove(gameObject);
-		this.spawnpoints = list.ToArray();
+		this.playerSpawnpoint = playerSpawn.transform;
+		List<GameObject> others = this.spawnpoints.ToList<GameObject>();
+		others.Remove(playerSpawn);
+		this.spawnpoints = others.ToArray();
 	}
 
 	private void CacheWaypointsAndCheckpoints()
 	{
-		int num = 0;
+		int checkpointInd = 0;
 		this.waypointsParent = GameObject.FindGameObjectWithTag(Tags.waypointCircuit);
 		if (this.waypointsParent != null)
 		{
-			WaypointTrigger[] componentsInChildren = this.waypointsParent.GetComponentsInChildren<WaypointTrigger>();
-			this.waypoints = new Transform[componentsInChildren.Length];
-			for (int i = 0; i < componentsInChildren.Length; i++)
+			WaypointTrigger[] waypointTriggers = this.waypointsParent.GetComponentsInChildren<WaypointTrigger>();
+			this.waypoints = new Transform[waypointTriggers.Length];
+			for (int i = 0; i < waypointTriggers.Length; i++)
 			{
 				// Waypoint indices follow GetComponentsInChildren order, and checkpoints get a
 				// separate running index plus their waypoint index, e.g. checkpoints on waypoints
 				// 2 and 5 become checkpoint 0 (waypoint 2) and checkpoint 1 (waypoint 5).
-				componentsInChildren[i].index = i;
-				this.waypoints[i] = componentsInChildren[i].transform;
-				CheckpointTrigger component = this.waypoints[i].gameObject.GetComponent<CheckpointTrigger>();
-				if (component != null)
+				waypointTriggers[i].index = i;
+				this.waypoints[i] = waypointTriggers[i].transform;
+				CheckpointTrigger checkpoint = this.waypoints[i].gameObject.GetComponent<CheckpointTrigger>();
+				if (checkpoint != null)
 				{
-					component.SetIndex(num++, i);
-					this.checkpoints.Add(component);
+					checkpoint.SetIndex(checkpointInd++, i);
+					this.checkpoints.Add(checkpoint);
 					// Checkpoints start disabled; only the first is turned on, and only in
 					// survival missions.
-					component.enabled = false;
+					checkpoint.enabled = false;
 				}
 			}
 			// Awake has already returned when GameManager.Instance is null, so it is set here.
@@ -355,8 +354,7 @@ public class CachedComponents : MonoBehaviour
 		}
 		if (this.assist)
 		{
-			bool active = GameManager.Instance.options.assist && !LevelManager.Instance.isBonusStage;
-			this.assist.SetActive(active);
+			this.assist.SetActive(GameManager.Instance.options.assist && !LevelManager.Instance.isBonusStage);
 		}
 	}
 
@@ -397,13 +395,13 @@ public class CachedComponents : MonoBehaviour
 		{
 			this.AddRecorder(this.playerRecorder);
 		}
-		TrackingCarInfo component = player.GetComponent<TrackingCarInfo>();
-		this.playerTrackingInfo = component;
+		TrackingCarInfo trackingInfo = player.GetComponent<TrackingCarInfo>();
+		this.playerTrackingInfo = trackingInfo;
 		// Level prefabs are created again on each call, so calling this twice duplicates them.
 		this.CreateLevelPrefabs();
 		this.vehicleCameraController.DoCameraSettings(this.vehicleBase.cameraSettings);
 		this.vehicleController.SetVehicleSpec(this.vehicleBase.currentSpec.technicSpec);
-		component.SetVehicleSpec(this.vehicleBase.currentSpec.technicSpec);
+		trackingInfo.SetVehicleSpec(this.vehicleBase.currentSpec.technicSpec);
 	}
 
 	/// <summary>
@@ -414,18 +412,18 @@ public class CachedComponents : MonoBehaviour
 	{
 		this.checkpoints[currentCheckpointInd].enabled = false;
 		this.lastCheckpointInd = currentCheckpointInd;
-		int num = currentCheckpointInd + 1;
+		int nextInd = currentCheckpointInd + 1;
 		// Passing the last checkpoint wraps to index 0 so the next lap starts over; with a single
 		// checkpoint nothing is re-enabled, so it stays off after the first pass.
-		if (num >= this.checkpoints.Count)
+		if (nextInd >= this.checkpoints.Count)
 		{
 			if (this.checkpoints.Count == 1)
 			{
 				return;
 			}
-			num = 0;
+			nextInd = 0;
 		}
-		this.checkpoints[num].enabled = true;
+		this.checkpoints[nextInd].enabled = true;
 	}
 
 	public int GetNextCheckpointWaypointInd()
