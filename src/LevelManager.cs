@@ -490,10 +490,9 @@ public class LevelManager : MonoBehaviour
         if (GameManager.Instance.currentGameMode.Equals(typeof(ChallengedMode)) &&
             GameManager.Instance.currentChallengeReplayData != null)
         {
-            ReplayObject ghostReplayObject  = new ReplayObject();
             // Built through a save round-trip so the ghost replays its own copy of the challenge
             // data.
-            ghostReplayObject = ReplayObject.FromSavedReplayObject(GameManager.Instance.currentChallengeReplayData.toSavedReplayObject());
+            ReplayObject ghostReplayObject = ReplayObject.FromSavedReplayObject(GameManager.Instance.currentChallengeReplayData.toSavedReplayObject());
             ghostReplayObject.racerType = RacerType.Ghost;
 
             Vehicle ghostVehicle = GameManager.Instance.GetVehicleById(ghostReplayObject.vehicleId);
@@ -730,14 +729,14 @@ public class LevelManager : MonoBehaviour
         results.isHiScore = false;
         results.playedBonusLevels = playerInfo.bonusFinished;
 
-        Func<int, string> str = Custom.ToStringFormat;
+        Func<int, string> format = Custom.ToStringFormat;
 
-        ResultNode node = results.CalculatePts(ref results.bonusScore, ref results.bonusScorePts, playerInfo.bonusScore, GameManager.Instance.ptsPerBonusObj, "bonus_obj_name", str);
+        ResultNode bonusNode = results.CalculatePts(ref results.bonusScore, ref results.bonusScorePts, playerInfo.bonusScore, GameManager.Instance.ptsPerBonusObj, "bonus_obj_name", format);
         // Missed objects are the level's total count minus those collected.
-        ResultNode node2 = results.CalculatePts(ref results.bonusMissedScore, ref results.bonusMissedScorePts, CachedComponents.Instance.dubCount - playerInfo.bonusScore, GameManager.Instance.ptsPerMissedBonus, "bonus_missed_obj_name", str);
+        ResultNode missedNode = results.CalculatePts(ref results.bonusMissedScore, ref results.bonusMissedScorePts, CachedComponents.Instance.dubCount - playerInfo.bonusScore, GameManager.Instance.ptsPerMissedBonus, "bonus_missed_obj_name", format);
 
-        str = Custom.ToDriftScore;
-        ResultNode node3 = results.CalculatePts(ref results.driftScore, ref results.driftPts, Custom.ToInt32(playerInfo.GetDriftScore()), GameManager.Instance.ptsPerDrift, "DRIFT", str);
+        format = Custom.ToDriftScore;
+        ResultNode driftNode = results.CalculatePts(ref results.driftScore, ref results.driftPts, Custom.ToInt32(playerInfo.GetDriftScore()), GameManager.Instance.ptsPerDrift, "DRIFT", format);
 
         results.totalBonusPts = results.driftPts + results.bonusScorePts + results.bonusMissedScorePts;
 
@@ -768,45 +767,45 @@ public class LevelManager : MonoBehaviour
         results.revives += playerInfo.revives;
 
 
-        Func<int, string> str = Custom.ToExtendedTimeScore;
-        ResultNode node = results.CalculatePts(ref results.extendedTimeScore, ref results.extendedTimePts, playerInfo.roundExtendedTime, GameManager.Instance.ptsPerExtendedTime, "extended_time_text", str);
+        Func<int, string> format = Custom.ToExtendedTimeScore;
+        ResultNode extendedTimeNode = results.CalculatePts(ref results.extendedTimeScore, ref results.extendedTimePts, playerInfo.roundExtendedTime, GameManager.Instance.ptsPerExtendedTime, "extended_time_text", format);
         if (roundFinished)
-            gameOverResults.GameOverScore(ref gameOverResults.extendedTimeScore, ref gameOverResults.extendedTimePts, results.extendedTimeScore, results.extendedTimePts, node, str);
+            gameOverResults.GameOverScore(ref gameOverResults.extendedTimeScore, ref gameOverResults.extendedTimePts, results.extendedTimeScore, results.extendedTimePts, extendedTimeNode, format);
         else
-            gameOverResults.AddNode(ref gameOverResults.extendedTimeScore, ref gameOverResults.extendedTimePts, "extended_time_text", str);
+            gameOverResults.AddNode(ref gameOverResults.extendedTimeScore, ref gameOverResults.extendedTimePts, "extended_time_text", format);
 
-        str = Custom.ToDriftScore;
+        format = Custom.ToDriftScore;
         if (!isBonusStage)
         {
-            ResultNode node2 = results.CalculatePts(ref results.driftScore, ref results.driftPts, playerInfo.roundDrift, GameManager.Instance.ptsPerDrift, "DRIFT", str);
+            ResultNode driftNode = results.CalculatePts(ref results.driftScore, ref results.driftPts, playerInfo.roundDrift, GameManager.Instance.ptsPerDrift, "DRIFT", format);
             if (roundFinished)
-                gameOverResults.GameOverScore(ref gameOverResults.driftScore, ref gameOverResults.driftPts, results.driftScore, results.driftPts, node2, str);
+                gameOverResults.GameOverScore(ref gameOverResults.driftScore, ref gameOverResults.driftPts, results.driftScore, results.driftPts, driftNode, format);
             else
-                gameOverResults.AddNode(ref gameOverResults.driftScore, ref gameOverResults.driftPts, "DRIFT", str);
+                gameOverResults.AddNode(ref gameOverResults.driftScore, ref gameOverResults.driftPts, "DRIFT", format);
 
         }
         else if (gameOver == true)
         {
-            gameOverResults.AddNode(ref gameOverResults.driftScore, ref gameOverResults.driftPts, "DRIFT", str);
+            gameOverResults.AddNode(ref gameOverResults.driftScore, ref gameOverResults.driftPts, "DRIFT", format);
         }
 
         results.distanceScore = playerInfo.GetTotalDistanceScore();
         gameOverResults.distanceScore = playerInfo.GetTotalDistanceScore();
 
-        str = Custom.ToStringFormat;
+        format = Custom.ToStringFormat;
 
         results.overtakeScore = playerInfo.roundOvertakeScore;
         results.overtakePts = playerInfo.roundOvertakePts;
-        ResultNode node3 = results.AddNode(ref results.overtakeScore, ref results.overtakePts, "OVERTAKE", str);
+        ResultNode overtakeNode = results.AddNode(ref results.overtakeScore, ref results.overtakePts, "OVERTAKE", format);
         if (roundFinished)
-            gameOverResults.GameOverScore(ref gameOverResults.overtakeScore, ref gameOverResults.overtakePts, results.overtakeScore, results.overtakePts, node3, str);
+            gameOverResults.GameOverScore(ref gameOverResults.overtakeScore, ref gameOverResults.overtakePts, results.overtakeScore, results.overtakePts, overtakeNode, format);
         else
-            gameOverResults.AddNode(ref gameOverResults.overtakeScore, ref gameOverResults.overtakePts, "OVERTAKE", str);
+            gameOverResults.AddNode(ref gameOverResults.overtakeScore, ref gameOverResults.overtakePts, "OVERTAKE", format);
 
         int pos = playerInfo.roundPosition;
         results.positionScore = pos;
 
-        str = Custom.ToPosScore;
+        format = Custom.ToPosScore;
 
         if (roundFinished)
         {
@@ -814,7 +813,7 @@ public class LevelManager : MonoBehaviour
             // positions 1 to 3. A position of 0 would throw.
             int posPts = Mathf.RoundToInt(GameManager.Instance.ptsForFirstPosition / pos);
             results.positionPts = posPts;
-            ResultNode node4 = results.AddNode(ref results.positionScore, ref results.positionPts, "POSITION", str);
+            ResultNode positionNode = results.AddNode(ref results.positionScore, ref results.positionPts, "POSITION", format);
 
             gameOverResults.SetBestPosition(pos);
             gameOverResults.positionPts += posPts;
@@ -830,20 +829,20 @@ public class LevelManager : MonoBehaviour
         }
         if (gameOver == true)
         {
-            gameOverResults.AddNode(ref gameOverResults.positionScore, ref gameOverResults.positionPts, "POSITION", str);
+            gameOverResults.AddNode(ref gameOverResults.positionScore, ref gameOverResults.positionPts, "POSITION", format);
         }
 
-        str = Custom.ToStringFormat;
+        format = Custom.ToStringFormat;
         if (roundFinished)
         {
-            ResultNode node5 = results.CalculatePts(ref results.rounds, ref results.roundsPts, 1, GameManager.Instance.ptsPerRoundFinished, "ROUND BONUS", str);
-            node5.score = playerInfo.GetFinishedRounds().ToString();
+            ResultNode roundsNode = results.CalculatePts(ref results.rounds, ref results.roundsPts, 1, GameManager.Instance.ptsPerRoundFinished, "ROUND BONUS", format);
+            roundsNode.score = playerInfo.GetFinishedRounds().ToString();
             gameOverResults.roundsPts += results.roundsPts;
         }
         else
         {
             gameOverResults.rounds = playerInfo.GetFinishedRounds();
-            gameOverResults.AddNode(ref gameOverResults.rounds, ref gameOverResults.roundsPts, "round_finished_bonus", str);
+            gameOverResults.AddNode(ref gameOverResults.rounds, ref gameOverResults.roundsPts, "round_finished_bonus", format);
         }
 
 
@@ -888,7 +887,7 @@ public class LevelManager : MonoBehaviour
         if (gameOver == true)
         {
             gameOverResults.playedBonusLevels = playerInfo.bonusFinished;
-            gameOverResults.AddNode(ref gameOverResults.playedBonusLevels, ref gameOverResults.totalBonusPts, "bonus_stage_title", str);
+            gameOverResults.AddNode(ref gameOverResults.playedBonusLevels, ref gameOverResults.totalBonusPts, "bonus_stage_title", format);
             gameOverResults.TotalPts();
             gameOverResults.Pts2Money(GameManager.Instance.moneyPerPts);
             // Money is paid out before hi-scores and statistics are saved, once per game, because
@@ -935,7 +934,7 @@ public class LevelManager : MonoBehaviour
         switch (m_scoreType)
         {
             case ScoreType.Distance:
-                return (long)gameOverResults.distanceScore;
+                return gameOverResults.distanceScore;
             case ScoreType.Drift:
                 return gameOverResults.driftScore;
             case ScoreType.Overtake:
