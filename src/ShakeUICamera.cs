@@ -45,29 +45,29 @@ public class ShakeUICamera : MonoBehaviour
 		}
 	}
 
-   private float xx;
+   private float smoothedPitch;
 	void LateUpdate()
 	{
 		if (!init)
 		{
 			return;
 		}
-        Vector3 ss = driverPivot.rotation * Vector3.forward;
-        ss.z = 0;
+        Vector3 pivotForward = driverPivot.rotation * Vector3.forward;
+        pivotForward.z = 0;
         
-        Vector3 kwk = playerTransform.rotation * Vector3.forward;
-		float kk = kwk.y;
-        float neww = ss.y * 0.19f;
+        Vector3 playerForward = playerTransform.rotation * Vector3.forward;
+		float playerPitch = playerForward.y;
+        float pivotOffset = pivotForward.y * 0.19f;
 
         // Pitch is clamped to ±0.03 and smoothed at rate 10 per second to keep the shake small.
-        float xxx = Mathf.Clamp(kk, -0.03f, 0.03f);
+        float targetPitch = Mathf.Clamp(playerPitch, -0.03f, 0.03f);
 
-        xx = Mathf.Lerp(xx, xxx, Time.deltaTime * 10);
+        smoothedPitch = Mathf.Lerp(smoothedPitch, targetPitch, Time.deltaTime * 10);
         
-		 var camRot = new Vector3(-xx, neww,0);
+		 var camPos = new Vector3(-smoothedPitch, pivotOffset,0);
 		 
 		// The result is written as position, not rotation, so the camera slides rather than tilts.
-		m_transform.position = camRot;
+		m_transform.position = camPos;
 
 	}
 }
