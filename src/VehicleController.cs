@@ -346,10 +346,10 @@ public class VehicleController : MonoBehaviour
         {
             if (control == Control.SemiAuto || control == Control.TiltAuto)
             {
-                var a = Input.GetAxis("Vertical");
+                var throttle = Input.GetAxis("Vertical");
                 // On PC in auto-throttle modes, any non-negative vertical axis means full
                 // throttle. Only a negative value passes through, and it becomes the foot brake.
-                if (Mathf.Sign(a) != -1) accel = 1f; else accel = a;
+                if (Mathf.Sign(throttle) != -1) accel = 1f; else accel = throttle;
             }
             var steerPrev = steer;
             steer = Input.GetAxis("Horizontal");
@@ -362,8 +362,7 @@ public class VehicleController : MonoBehaviour
         else if (platform.Equals(Platform.Mobile))
         {
             handbrake = touchHandbrake ? 1 : 0;
-            var f = touchFootbrake ? -1f : 0;
-            footbrake = f;
+            footbrake = touchFootbrake ? -1f : 0;
             if (autoThrottle) {
                 accel = 1;
             } else {
@@ -448,8 +447,8 @@ public class VehicleController : MonoBehaviour
     {
         moveToWaypoint = true;
         var currPos = waypoints[startInd].transform.position;
-        var context = m_Transform.InverseTransformPoint(currPos);
-        var angle = Mathf.Atan2(context.x, context.z) * Mathf.Rad2Deg;
+        var localTarget = m_Transform.InverseTransformPoint(currPos);
+        var angle = Mathf.Atan2(localTarget.x, localTarget.z) * Mathf.Rad2Deg;
         var steer = Mathf.Sign(angle) * 0.8f;
         Move(steer, accel, accel, handbrake);
     }
@@ -845,8 +844,7 @@ public class VehicleController : MonoBehaviour
             ComputeTireSlip(wd);
             if (wd.grounded)
             {
-                var slip = wd.hit.sidewaysSlip;
-                avgSlip += slip;
+                avgSlip += wd.hit.sidewaysSlip;
             }
         }
 
