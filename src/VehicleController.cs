@@ -346,13 +346,13 @@ public class VehicleController : MonoBehaviour
         {
             if (control == Control.SemiAuto || control == Control.TiltAuto)
             {
-                var throttle = Input.GetAxis("Vertical");
+                var throttle = Input.GetAxis(InputNames.throttleInput);
                 // On PC in auto-throttle modes, any non-negative vertical axis means full
                 // throttle. Only a negative value passes through, and it becomes the foot brake.
                 if (Mathf.Sign(throttle) != -1) accel = 1f; else accel = throttle;
             }
             var steerPrev = steer;
-            steer = Input.GetAxis("Horizontal");
+            steer = Input.GetAxis(InputNames.steerInput);
             steer = Mathf.Clamp(steer, -1, 1);
             footbrake = accel < 0 ? accel : 0;
             footbrake = Mathf.Clamp(footbrake, -1, 0);
