@@ -24,7 +24,7 @@ public class RefreshCar : MonoBehaviour
     private Vector3 lastPosition;
     private Quaternion lastRotation;
 
-    private float m_LastOkTime;
+    private float lastMovingTime;
     
 	
     private void Start()
@@ -91,7 +91,7 @@ public class RefreshCar : MonoBehaviour
         if (state.Equals(LevelState.Initialize) || state.Equals(LevelState.Ready))
         {
             lastOkTime = Time.time;
-            m_LastOkTime = Time.time;
+            lastMovingTime = Time.time;
             return;
         }
         if(isPlayer)
@@ -139,19 +139,19 @@ public class RefreshCar : MonoBehaviour
                 {
                     // The stall timer is separate from lastOkTime, so stalling on the ground and
                     // being airborne are timed independently.
-                    if (Time.time > m_LastOkTime + refreshTimeLimit)
+                    if (Time.time > lastMovingTime + refreshTimeLimit)
                     {
                         AIRefresh();
                     }
                 }
                 else
                 {
-                    m_LastOkTime = Time.time;
+                    lastMovingTime = Time.time;
                 }
             }
             else
             {
-                m_LastOkTime = Time.time;
+                lastMovingTime = Time.time;
             }
         }
     }
@@ -165,7 +165,7 @@ public class RefreshCar : MonoBehaviour
     private void AIRefresh()
     {
         lastOkTime = Time.time;
-        m_LastOkTime = Time.time;
+        lastMovingTime = Time.time;
         myCollider.layer = Layers.aiRefreshLayer;
 
         // An AI car returns to currentWaypointInd, while the player returns to latestWaypointInd.
@@ -213,7 +213,7 @@ public class RefreshCar : MonoBehaviour
         }
         // The timers are reset so the refresh does not fire again on the next frame.
         lastOkTime = Time.time;
-        m_LastOkTime = Time.time;
+        lastMovingTime = Time.time;
         Invoke("RefreshOk", 1.5f);
     }
 

@@ -13,10 +13,10 @@ public class ReloadLevel : MonoBehaviour
         {
             AudioController.Instance.StopAll();
 
-            var r = GetComponentInParent<ResultListUI>();
-            if (r != null)
+            var resultList = GetComponentInParent<ResultListUI>();
+            if (resultList != null)
             {
-                r.Stop();
+                resultList.Stop();
             }
 
             // The ad callback performs the reload, so the reload waits until the ad finishes.

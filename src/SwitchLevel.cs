@@ -18,10 +18,10 @@ public class SwitchLevel : MonoBehaviour
 
         AudioController.Instance.StopAll();
 
-        var r = GetComponentInParent<ResultListUI>();
-        if (r != null)
+        var resultList = GetComponentInParent<ResultListUI>();
+        if (resultList != null)
         {
-            r.Stop();
+            resultList.Stop();
         }
 
         // Disabled before leaving, so further clicks return early and the menu load is not started

@@ -3,7 +3,7 @@ using System.Collections;
 
 public class TrafficConeCollision : MonoBehaviour
 {
-	private bool ok;
+	private bool hit;
 	private const string hideFunc= "Hide";
 	private Transform m_transform;
 	private Vector3 orgPos;
@@ -26,7 +26,7 @@ public class TrafficConeCollision : MonoBehaviour
 	/// </summary>
 	private void OnEnable()
 	{
-		ok = false;
+		hit = false;
 		CancelInvoke(hideFunc);
 		ResetPosition();
 
@@ -48,13 +48,13 @@ public class TrafficConeCollision : MonoBehaviour
 
 	private void OnCollisionEnter(Collision col)
 	{
-		// ok limits the bonus to one per enable.
-		if (ok)
+		// hit limits the bonus to one per enable.
+		if (hit)
 			return;
 
 		int layer = col.gameObject.layer;
 		if (Layers.isPlayerLayer(layer)  || layer == Layers.car) {
-			ok = true;
+			hit = true;
 			// After the hit the cone passes through that collider and hides 2 seconds later.
 			IgnoreCollision(true, col.collider);
 			LevelManager.Instance.BonusPlus();

@@ -572,9 +572,9 @@ public class VehicleAIControl : MonoBehaviour
                 playerOnRadar = true;
             }
 
-            float dis = (myTransform.position - tr.position).sqrMagnitude;
+            float sqrDist = (myTransform.position - tr.position).sqrMagnitude;
 
-            collisionExists = dis < 5f * 5f;
+            collisionExists = sqrDist < 5f * 5f;
 
             // A car within 5 m restarts the 1 s wait before the collider joins the AI layer.
             if (collisionExists)

@@ -380,11 +380,11 @@ public class VehicleCamera : MonoBehaviour {
 			vel.y = 0;
 			float mag = vel.magnitude;
 			
-			bool state = mag > 0.5f;
+			bool moving = mag > 0.5f;
 			
 			// Below 0.5 units per second the car counts as stopped, and distance and field of view
 			// ease back to their defaults.
-			if (state) {
+			if (moving) {
 				if (facing > 0) {
 					// Zoom out only while speed is rising; holding or losing speed lets the field
 					// of view settle back to orgFOV.
