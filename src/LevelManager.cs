@@ -1038,8 +1038,7 @@ public class LevelManager : MonoBehaviour
                 return true;
 
             PriceGroup group = CalculateTryAgainPrice();
-            bool hasMoney = GameManager.Instance.finance.HasAmount(group.type, group.amount);
-            return hasMoney;
+            return GameManager.Instance.finance.HasAmount(group.type, group.amount);
         }
     }
 

@@ -206,8 +206,8 @@ public class LevelUIs : MonoBehaviour
     /// </summary>
     void OnGamePaused(bool isPaused)
     {
-        ingamePanel.SetActive(isPaused ? false : true);
-        blackOverlay.SetActive(isPaused ? true : false);
+        ingamePanel.SetActive(!isPaused);
+        blackOverlay.SetActive(isPaused);
     }
 
     /// <summary>

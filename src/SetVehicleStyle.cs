@@ -34,12 +34,11 @@ public class SetVehicleStyle : MonoBehaviour
 
         if (sharedMeshes == null || sharedMeshes.Count == 0)
         {
-            MeshRenderer[] bodies = GetComponentsInChildren<MeshRenderer>();
-            foreach (MeshRenderer line in bodies)
+            foreach (MeshRenderer body in GetComponentsInChildren<MeshRenderer>())
             {
-                if (line.sharedMaterial == sharedMat)
+                if (body.sharedMaterial == sharedMat)
                 {
-                    sharedMeshes.Add(line);
+                    sharedMeshes.Add(body);
                 }
             }
         }
@@ -72,9 +71,9 @@ public class SetVehicleStyle : MonoBehaviour
 
         }
 
-        foreach (MeshRenderer line in sharedMeshes)
+        foreach (MeshRenderer body in sharedMeshes)
         {
-            line.sharedMaterial = sharedMat;
+            body.sharedMaterial = sharedMat;
         }
     }
 

@@ -43,8 +43,7 @@ public class SpeedMeterUI : MonoBehaviour
 				for(int i=0;i<target.gearFrames.Length;i++){
 					if(i == target.gearFrames.Length-1)
 						break;
-					float _dist = target.gearFrames[i+1].time - target.gearFrames[i].time;
-					vektorUzunluklari.Add(_dist);
+					vektorUzunluklari.Add(target.gearFrames[i+1].time - target.gearFrames[i].time);
 				}
 				yield break;
 			}else

@@ -5,6 +5,6 @@ using UnityEngine;
 public class StartAndFinishTrigger : MonoBehaviour
 {
 	private void OnTriggerEnter (Collider col) {
-		col.GetComponentInParent<TrackingCarInfo>().RoundTriggered();;
+		col.GetComponentInParent<TrackingCarInfo>().RoundTriggered();
 	}
 }
