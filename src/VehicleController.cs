@@ -351,7 +351,6 @@ public class VehicleController : MonoBehaviour
                 // throttle. Only a negative value passes through, and it becomes the foot brake.
                 if (Mathf.Sign(throttle) != -1) accel = 1f; else accel = throttle;
             }
-            var steerPrev = steer;
             steer = Input.GetAxis(InputNames.steerInput);
             steer = Mathf.Clamp(steer, -1, 1);
             footbrake = accel < 0 ? accel : 0;
