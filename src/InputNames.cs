@@ -19,7 +19,7 @@ public static class InputNames
 
     public static string leftBumper = "Left Bumper";
     public static string rightBumper = "Right Bumper";
-    public static string letTrigger = "Left Trigger";
+    public static string leftTrigger = "Left Trigger";
     public static string rightTrigger = "Right Trigger";
 
     public static string throttleInput = "Vertical";

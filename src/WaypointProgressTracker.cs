@@ -109,11 +109,11 @@ public class WaypointProgressTracker : MonoBehaviour
 			indis = 0;
 		}
 		
-		int firstIndComplete = indis;
+		int waypointInd = indis;
 
-		if (firstIndComplete >= CachedComponents.Instance.waypoints.Length)
+		if (waypointInd >= CachedComponents.Instance.waypoints.Length)
 		{
-			firstIndComplete = 0;
+			waypointInd = 0;
 		}
 
 		// Caps the walk at one pass over the waypoints, replacing the serialized value.
@@ -124,22 +124,22 @@ public class WaypointProgressTracker : MonoBehaviour
 		while(maxTry > 0)
 		{
 			maxTry--;
-			if(firstIndComplete == -1)
+			if(waypointInd == -1)
 			{
-				firstIndComplete = 0;
+				waypointInd = 0;
 			}
-			if(allWaypoints.Contains(CachedComponents.Instance.waypoints[firstIndComplete]))
+			if(allWaypoints.Contains(CachedComponents.Instance.waypoints[waypointInd]))
 			{
 				break;
 			}
 			else
 			{
-				allWaypoints.Add(CachedComponents.Instance.waypoints[firstIndComplete]);
+				allWaypoints.Add(CachedComponents.Instance.waypoints[waypointInd]);
 			}
-			firstIndComplete++;
-			if (firstIndComplete >= CachedComponents.Instance.waypoints.Length)
+			waypointInd++;
+			if (waypointInd >= CachedComponents.Instance.waypoints.Length)
 			{
-				firstIndComplete = 0;
+				waypointInd = 0;
 			}
 		}
 
