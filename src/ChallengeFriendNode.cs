@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2Types;
 
 /// <summary>
 /// One row in the challenge list, bound to the UserFriend held by its CreatedListNode parent.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2Types;
 #pragma warning disable 618
 
 /// <summary>

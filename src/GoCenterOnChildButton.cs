@@ -1,4 +1,3 @@
-using Driveline;
 using UnityEngine;
 
 /// <summary>

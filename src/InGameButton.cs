@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2Types;
 
 /// <summary>
 /// Generic button that either swaps panels or pauses the game, set up in the inspector.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Advertisements;
 
 public class TopMsgUI : MonoBehaviour
 {
