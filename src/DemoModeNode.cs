@@ -16,7 +16,7 @@ public class DemoModeNode : MonoBehaviour
 		if (circuit != null)
 			circuit.gameObject.SetActive(false);
 
-		GameObject spawnpointsParent = GameObject.FindGameObjectWithTag("CheckpointsParent");
+		GameObject spawnpointsParent = GameObject.FindGameObjectWithTag(Tags.checkpointsParent);
 		if (spawnpointsParent != null)
 			spawnpointsParent.gameObject.SetActive(false);
 
@@ -28,7 +28,7 @@ public class DemoModeNode : MonoBehaviour
 			playerCar = player.GetComponent<VehicleController> ();
 		}
 
-		spawnpoint = GameObject.FindGameObjectWithTag("Respawn");
+		spawnpoint = GameObject.FindGameObjectWithTag(Tags.spawnpoint);
 		if(spawnpoint != null) {
 						playerCar.transform.position = spawnpoint.transform.position;
 						playerCar.transform.rotation = spawnpoint.transform.rotation;

@@ -38,10 +38,10 @@ public class ReplayModeNode : MonoBehaviour
 		replayLevelManager = GetComponentInChildren<ReplayLevelManager>();
 		// Race-only helpers (waypoints, lap trigger, assist) are switched off so replayed cars do
 		// not fire race logic again.
-		waypointsParent = GameObject.FindGameObjectWithTag("WaypointCircuit");
-		lapTrigger = GameObject.FindGameObjectWithTag("LapTrigger");
+		waypointsParent = GameObject.FindGameObjectWithTag(Tags.waypointCircuit);
+		lapTrigger = GameObject.FindGameObjectWithTag(Tags.lapTrigger);
 
-		GameObject assist = GameObject.FindGameObjectWithTag("Assist");
+		GameObject assist = GameObject.FindGameObjectWithTag(Tags.assist);
 		if (assist != null)
 		{
 			assist.SetActive(false);
@@ -57,7 +57,7 @@ public class ReplayModeNode : MonoBehaviour
 
 		if (mainCamera == null)
 		{
-			mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+			mainCamera = GameObject.FindGameObjectWithTag(Tags.mainCamera);
 		}
 		// Without a main camera the vehicles are never created, so the replay shows nothing.
 		if (mainCamera == null)

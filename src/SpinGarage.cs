@@ -94,7 +94,7 @@ public class SpinGarage : MonoBehaviour {
 		// Flips the sign, so the starting direction is -0.4.
 		direction *= -1;
 		
-		GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		GameObject mainCamera = GameObject.FindGameObjectWithTag(Tags.mainCamera);
 		
 		if(mainCamera != null){
 			cam = mainCamera.transform;
