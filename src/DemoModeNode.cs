@@ -16,9 +16,9 @@ public class DemoModeNode : MonoBehaviour
 		if (circuit != null)
 			circuit.gameObject.SetActive(false);
 
-		GameObject spawnpointsParent = GameObject.FindGameObjectWithTag(Tags.checkpointsParent);
-		if (spawnpointsParent != null)
-			spawnpointsParent.gameObject.SetActive(false);
+		GameObject checkpointsParent = GameObject.FindGameObjectWithTag(Tags.checkpointsParent);
+		if (checkpointsParent != null)
+			checkpointsParent.gameObject.SetActive(false);
 
 		cam = FindObjectOfType<VehicleCamera>();
 		playerCar = FindObjectOfType<VehicleController>();
