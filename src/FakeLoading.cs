@@ -37,12 +37,12 @@ public class FakeLoading : MonoBehaviour
         {
             // Async progress stops at 0.9 until activation, so it is rescaled: 0.45 reads as 50%.
             float progress = Mathf.Clamp01(ao.progress / 0.9f);
-            int progressPrecent = Mathf.CeilToInt(progress * 100);
+            int progressPercent = Mathf.CeilToInt(progress * 100);
             // The shown percentage never goes backward, and above 0.85 it is held at 99 until
             // loading ends.
-            if (oran < progressPrecent)
+            if (oran < progressPercent)
             {
-                oran = progressPrecent;
+                oran = progressPercent;
             }
             if (ao.progress > 0.85f)
             {
