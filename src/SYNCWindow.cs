@@ -107,8 +107,8 @@ public class SYNCWindow : MonoBehaviour
         MenuManager.Instance.recoverProfileButtonClicked = true;
         MenuManager.Instance.syncProfileButtonClicked = false;
 
-        bool i_LoggedIn = GameManager.Instance.IsServerLoggedIn();
-        if (!i_LoggedIn)
+        bool isLoggedIn = GameManager.Instance.IsServerLoggedIn();
+        if (!isLoggedIn)
         {
             if (Delegates.OnSomethingLoading != null)
             {
@@ -137,8 +137,8 @@ public class SYNCWindow : MonoBehaviour
         MenuManager.Instance.recoverProfileButtonClicked = false;
         MenuManager.Instance.syncProfileButtonClicked = true;
 
-        bool i_LoggedIn = GameManager.Instance.IsServerLoggedIn();
-        if (!i_LoggedIn)
+        bool isLoggedIn = GameManager.Instance.IsServerLoggedIn();
+        if (!isLoggedIn)
         {
             GameManager.Instance.Login();
         }
@@ -157,7 +157,7 @@ public class SYNCWindow : MonoBehaviour
             else
             {
                 MenuManager.Instance.syncProfileButtonClicked = false;
-                ShowServerBussyMessage();
+                ShowServerBusyMessage();
             }
         }
     }
@@ -167,8 +167,8 @@ public class SYNCWindow : MonoBehaviour
         MenuManager.Instance.recoverProfileButtonClicked = true;
         MenuManager.Instance.syncProfileButtonClicked = false;
 
-        bool i_LoggedIn = GameManager.Instance.IsServerLoggedIn();
-        if (!i_LoggedIn)
+        bool isLoggedIn = GameManager.Instance.IsServerLoggedIn();
+        if (!isLoggedIn)
         {
             GameManager.Instance.Login();
         }
@@ -186,7 +186,7 @@ public class SYNCWindow : MonoBehaviour
             else
             {
                 MenuManager.Instance.recoverProfileButtonClicked = false;
-                ShowServerBussyMessage();
+                ShowServerBusyMessage();
             }
         }
     }
@@ -216,7 +216,7 @@ public class SYNCWindow : MonoBehaviour
         return Custom.IsPassTime(GameManager.Instance.profile.last_sync, GameManager.Instance.serverSyncTime);
     }
 
-    void ShowServerBussyMessage()
+    void ShowServerBusyMessage()
     {
         if (Delegates.OnSomethingLoading != null)
         {
@@ -226,8 +226,8 @@ public class SYNCWindow : MonoBehaviour
         {
             // Seconds since the last sync; for example, with serverSyncTime 3600 and 600 s gone,
             // 3000 s are shown as remaining.
-            long nowTime = Custom.ToInt32(Custom.UtcTimestampNow() - GameManager.Instance.profile.last_sync);
-            long remainingTime = GameManager.Instance.serverSyncTime - nowTime;
+            long elapsedTime = Custom.ToInt32(Custom.UtcTimestampNow() - GameManager.Instance.profile.last_sync);
+            long remainingTime = GameManager.Instance.serverSyncTime - elapsedTime;
             TopMsgUI.Instance.Message(TopMsgType.Error, "sorry_title", "server_bussy_msg", Custom.ToReadableTime(remainingTime));
         }
     }
