@@ -29,10 +29,10 @@ public class ChallengeFriendList : MonoBehaviour
 
     void Start()
     {
-        SelectAllFriendsToggle b = GetComponentInChildren<SelectAllFriendsToggle>();
-        if (b!=null)
+        SelectAllFriendsToggle selectAll = GetComponentInChildren<SelectAllFriendsToggle>();
+        if (selectAll!=null)
         {
-            selectAllToggle = b.GetComponent<UIToggle>();
+            selectAllToggle = selectAll.GetComponent<UIToggle>();
         }
     }
 

@@ -39,8 +39,8 @@ public class ChallengeFriendNode : MonoBehaviour
     {
         toggle.value = true;
 
-        var list = GetComponentInParent<CreatedListNode>();
-        var o = list.GetObject();
+        var listNode = GetComponentInParent<CreatedListNode>();
+        var o = listNode.GetObject();
         if (o is UserFriend)
         {
             friend = o as UserFriend;

@@ -199,9 +199,9 @@ public class CreateNodeList : MonoBehaviour
             node.transform.localRotation = prefab.transform.localRotation;
             // The index prefix gives each node a unique name in creation order.
             node.name = i + " " + prefab.name;
-            CreatedListNode firm = node.GetComponent<CreatedListNode>();
-            firm.SetObject(i, objects[i], extraObj, this);
-            createdNodes.Add(firm);
+            CreatedListNode createdNode = node.GetComponent<CreatedListNode>();
+            createdNode.SetObject(i, objects[i], extraObj, this);
+            createdNodes.Add(createdNode);
         }
 
         Reposition();

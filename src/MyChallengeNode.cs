@@ -29,16 +29,16 @@ public class MyChallengeNode : MonoBehaviour {
 
 		challengeId = challengerGame.Key;
 
-		var myC = challengerGame.Value;
+		var challenge = challengerGame.Value;
 
-		GameManager.Instance.SetVehicleIcon(myC.vehicle_id, vehicleSprite);
+		GameManager.Instance.SetVehicleIcon(challenge.vehicle_id, vehicleSprite);
 
-		missionTypeSprite.spriteName = myC.mission.missionType.ToString() + "Icon";
+		missionTypeSprite.spriteName = challenge.mission.missionType.ToString() + "Icon";
 
-		var score = Custom.ToUInt32(myC.mission.targetScore);
-		scoreLabel.text = Custom.ToScoreFormat(myC.mission.missionType, score);
+		var score = Custom.ToUInt32(challenge.mission.targetScore);
+		scoreLabel.text = Custom.ToScoreFormat(challenge.mission.missionType, score);
 
-		track.text = GameManager.Instance.GetTrackName(myC.level_values.track);
+		track.text = GameManager.Instance.GetTrackName(challenge.level_values.track);
 	}
 
 	/// <summary>
