@@ -231,13 +231,13 @@ class MenuManager : MenuUIManager
         OnMenuButtonClicked(w, null);
     }
 
-    public void ShowVehicleControls(MenuTree m_controlTree)
+    public void ShowVehicleControls(MenuTree controlTree)
     {
 
-        MenuWindow m_window = new MenuWindow();
-        m_window.menuTree = m_controlTree;
-        m_window.titleLocalizeKey = "CONTROLS";
-        OpenMenuWindow(m_window);
+        MenuWindow controlWindow = new MenuWindow();
+        controlWindow.menuTree = controlTree;
+        controlWindow.titleLocalizeKey = "CONTROLS";
+        OpenMenuWindow(controlWindow);
 
     }
 

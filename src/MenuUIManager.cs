@@ -64,10 +64,10 @@ class MenuUIManager : MonoBehaviour {
 
         // Passing true includes inactive MenuTree objects, so windows that start hidden are still
         // registered.
-        MenuTree[] menuTree = transform.root.GetComponentsInChildren<MenuTree>(true);
-        if(menuTree != null && menuTree.Length > 0) {
-            foreach (MenuTree window in menuTree) {
-                allWindows.Add(window.window);
+        MenuTree[] menuTrees = transform.root.GetComponentsInChildren<MenuTree>(true);
+        if(menuTrees != null && menuTrees.Length > 0) {
+            foreach (MenuTree menuTree in menuTrees) {
+                allWindows.Add(menuTree.window);
             }
         }
     }

@@ -24,8 +24,8 @@ public class ScrollOnHover : MonoBehaviour
         {
             // Only y follows toPos; x is kept, so the panel scrolls vertically. Leaving hover
             // springs back to the position stored in Awake.
-            var NewPos = new Vector3(this.panelTrans.localPosition.x, this.toPos.localPosition.y, 0f);
-            SpringPanel.Begin(this.panel.gameObject, NewPos , 8);
+            var newPos = new Vector3(this.panelTrans.localPosition.x, this.toPos.localPosition.y, 0f);
+            SpringPanel.Begin(this.panel.gameObject, newPos , 8);
         } else
         {
             SpringPanel.Begin(this.panel.gameObject, this.orgPos, 8);
