@@ -73,7 +73,7 @@ namespace UnityEngine
 			return h00 * a.value + h10 * dt * a.outTangent + h01 * b.value + h11 * dt * b.inTangent;
 		}
 
-		// A straight line between two points (both keys have the slope as tangents).
+		// A straight line between two points (the slope is the tangent between the keys; flat outside them).
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
